@@ -1,0 +1,59 @@
+using UnityEngine;
+
+public class Node : MonoBehaviour {
+    public const int INFINITY = -1;
+    public Transform[] connectedNodes;
+    public int id;
+    public int AggregateCost;
+    public Edge EdgeWithLowestCost;
+    public bool Deadend;
+    public bool Visited;
+    public int crossCount = -1;
+    public Edge[] listOfEdges = new Edge[] { };
+
+    public void newConnectedNode(Transform baseNode)
+    {
+        NodeManager nm = transform.parent.GetComponent<NodeManager>();
+        GameObject thisNode = Instantiate(this.gameObject, baseNode.position + (Vector3.right * 50), Quaternion.identity) as GameObject;
+        thisNode.name = "node_" + (nm.getNodeCount()+1);
+        thisNode.transform.parent = this.transform.parent;
+
+        Node nodeComponent = thisNode.GetComponent<Node>();
+        nodeComponent.id = nm.getNodeCount()+1;
+        nodeComponent.connectedNodes = new Transform[] { this.transform };
+
+        Transform[] newArray = new Transform[this.connectedNodes.Length + 1];
+        int i=0;
+        foreach (Transform ct in this.connectedNodes)
+        {
+            newArray[i] = ct;
+            i++;
+        }
+        newArray[i] = thisNode.transform;
+        this.connectedNodes = newArray;
+    }
+
+    public void connectNodes(Node node1, Node node2)
+    {
+        Transform[] newArray1 = new Transform[node1.connectedNodes.Length + 1];
+        int i = 0;
+        foreach (Transform ct in node1.connectedNodes)
+        {
+            newArray1[i] = ct;
+            i++;
+        }
+        newArray1[i] = node2.transform;
+
+        Transform[] newArray2 = new Transform[node2.connectedNodes.Length + 1];
+        i = 0;
+        foreach (Transform ct in node2.connectedNodes)
+        {
+            newArray2[i] = ct;
+            i++;
+        }
+        newArray2[i] = node1.transform;
+
+        node1.connectedNodes = newArray1;
+        node2.connectedNodes = newArray2;
+    }
+}
