@@ -131,7 +131,7 @@ public class VehicleManager : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider coll) {
 		if(GameData.CURRENT_GAME_STATE == GameState.PLAY) {
-			if(GameData.CURRENT_GAME_MODE == GameMode.EASY && player) {
+			if(GameData.CURRENT_GAME_MODE == GameMode.SINGLE && player) {
 				rampaTimer += 1f;
 				bool rampaGenerated = false;
 				if(rampaTimer >= rampaTimeout) {

@@ -81,7 +81,7 @@ public class PlayerCarSoundController : MonoBehaviour, ICarControl
 
     public void Update_Controller()
     {
-        if (baseCarControl.carType == BaseCarControl.CarType.PLAYER)
+        if (baseCarControl.carType == CarType.PLAYER)
         {
             if (!GameData.isSoundEnabled)
             {

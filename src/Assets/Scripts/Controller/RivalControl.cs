@@ -27,7 +27,7 @@ public class RivalControl : BaseAIControl,IAIControl,ICarControl {
         rayStartPoint_FR =  Vector3.right*baseCarControl.carWidth + Vector3.forward*baseCarControl.carHeight + Vector3.up*0.7f;
 
         routeManager = GameObject.Find("routeManager").GetComponent<RouteManager>();
-        if(GameData.CURRENT_GAME_TYPE == GameType.QASACK){
+        if(GameData.CURRENT_GAME_TYPE == GameType.RACE){
             
             currentTarget = routeManager.currentRouteList[1].getPosition();
             currentTargetIndex = 1;

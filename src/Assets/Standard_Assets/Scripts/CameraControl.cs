@@ -118,7 +118,7 @@ public class CameraControl : MonoBehaviour
 		camera.layerCullDistances=distances;
 	}
 	public void prepareGame(){
-		if (GameData.CURRENT_GAME_TYPE == GameType.SINGLE_RACE || GameData.CURRENT_GAME_TYPE == GameType.TIMETRIAL) {
+		if (GameData.CURRENT_GAME_TYPE == GameType.RACE || GameData.CURRENT_GAME_TYPE == GameType.TIMETRIAL) {
 			routeManager.generateCurrentRoute (GameData.SPAWN_INDEX);
 		}
 		int tempCarIndex = 0;
@@ -195,7 +195,7 @@ public class CameraControl : MonoBehaviour
 			RoadMarker rm= currentSpawnNode.GetComponent<RoadMarker>();
 			RoadMarkerGroup rmg= currentSpawnNode.parent.GetComponent<RoadMarkerGroup>();
 			rivalControl.setCurrentRoadMarkerValues(rmg,rm.index,spawnReversed[GameData.SPAWN_INDEX]);
-		}else if (GameData.CURRENT_GAME_TYPE == GameType.SINGLE_RACE || GameData.CURRENT_GAME_MODE == GameMode.MULTI) {
+		}else if (GameData.CURRENT_GAME_TYPE == GameType.RACE || GameData.CURRENT_GAME_MODE == GameMode.MULTI) {
 			int afterPlayerCars = 3;
 			if(GameData.CURRENT_GAME_MODE == GameMode.MULTI){
 				afterPlayerCars=1;
