@@ -26,7 +26,8 @@ public static class GameMultiState
     public const int LOST = 0;
 }
 
-public enum MultiPlayerState { MAINMENU, PLAYING }
+// the STATE message carries it as an int (MAINMENU 0 = GameMultiState.LOST, PLAYING 1); READY: in the game scene, waiting for the start
+public enum MultiPlayerState { MAINMENU, PLAYING, READY }
 
 public interface ICarControl
 {

@@ -1,0 +1,50 @@
+using UnityEngine;
+using Xunit;
+
+public class MissionControlTests
+{
+	[Fact]
+	public void FirstRunGeneratesThreeTasksKeptInPlayerPrefs()
+	{
+		new Play();
+		Assert.Equal(3, MissionControl.GameTaskList.Count);
+		Assert.Equal(new[] { GameTaskTypes.RACE_1ST_FINISH, GameTaskTypes.TIMETRIAL, GameTaskTypes.INTERCEPTION },
+			MissionControl.GameTaskList.ConvertAll(t => t.type).ToArray());
+		Assert.Equal((int)GameTaskTypes.TIMETRIAL, PlayerPrefs.GetInt("GameTask1_type", 0));
+		Assert.Equal(3, PlayerPrefs.GetInt("GameTaskLastType", 0));
+	}
+
+	[Fact]
+	public void ProgressCompletesATaskAndShowsItsObjectiveText()
+	{
+		new Play();
+		MissionControl.GameTaskList[0].type = GameTaskTypes.DISTANCE_INGAME;
+		MissionControl.CheckGameTask(GameTaskTypes.DISTANCE_INGAME, 4000);
+		Assert.False(MissionControl.GameTaskList[0].isFinished);
+		MissionControl.CheckGameTask(GameTaskTypes.DISTANCE_INGAME, 5000);
+		Assert.True(MissionControl.GameTaskList[0].isFinished);
+		Engine.Frame();
+		GameIstatistics.EventInfoData shown = GameIstatistics.eventDescQueue.Dequeue();
+		Assert.Equal(1, shown.type);
+		Assert.StartsWith("OBJECTIVE COMPLETE\n", shown.desc);
+		Assert.Equal(1, MissionControl.finishedGameTaskCount());
+	}
+
+	[Fact]
+	public void LevelUpRaisesFinishedTasksAndDealsNewOnes()
+	{
+		new Play();
+		foreach (MissionControl.GameTask task in MissionControl.GameTaskList)
+		{
+			task.isFinished = true;
+		}
+		Assert.True(MissionControl.isAllTaskFinished());
+		MissionControl.incLevelOfAllTask();
+		MissionControl.updateTasks();
+		Assert.Equal(1, MissionControl.RACE_1ST_FINISH_LEVEL);
+		Assert.Equal(1, PlayerPrefs.GetInt("INTERCEPTION_LEVEL", 0));
+		Assert.Equal(new[] { GameTaskTypes.DISTANCE, GameTaskTypes.DISTANCE_INGAME, GameTaskTypes.DISTANCE_WITHOUTHIT_INGAME },
+			MissionControl.GameTaskList.ConvertAll(t => t.type).ToArray());
+		Assert.False(MissionControl.isAllTaskFinished());
+	}
+}
