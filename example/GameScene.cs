@@ -9,15 +9,17 @@ using UnityEngine.UI;
 //   |DA             ^EF (diagonal)     ^BC
 //   A(0,0)   -AE->  E(300,0)   -EB->  B(800,0)
 // Every road is two-way; its markers run in the arrow's direction, one every ~10 units, the first and
-// last 10 units from the junction. The nodes of the route graph sit on the junctions.
+// last 10 units from the junction. The nodes of the route graph sit on the junctions and on the
+// middle of the loop's roads (P on AE, Q on EB, R on BC, S on CF, T on FD, U on DA), where the events
+// start: a race starts on the marker nearest its start node, and an interceptor rival only goes on
+// along its road from a marker that leads to no other road.
 public static partial class Scenes
 {
-	// Events 0..5: from startNodes[i] to endNodes[i] (each a unique shortest path), spawn on the first
-	// marker of that path; 6 is free ride.
-	//   0 A->C (A E F C, ~1047)   1 C->A (C F E A, ~1047)   2 B->A (B E A, 800)
-	//   3 D->C (D F C, 800)       4 E->C (E F C, ~747)      5 F->A (F E A, ~747)
-	static readonly string[] eventStarts = { "A", "C", "B", "D", "E", "F" };
-	static readonly string[] eventEnds = { "C", "A", "A", "C", "C", "A" };
+	// Events 0..5: from eventStarts[i] to eventEnds[i], each a unique shortest path; 6 is free ride.
+	//   0 P->C (P E F C, ~900, 90 markers)   1 S->A (S F E P A, ~900)   2 Q->A (Q E P A, 550)
+	//   3 T->C (T F S C, 550)                4 R->F (R C S F, 500)      5 U->E (U A P E, 500)
+	static readonly string[] eventStarts = { "P", "S", "Q", "T", "R", "U" };
+	static readonly string[] eventEnds = { "C", "A", "A", "C", "F", "E" };
 
 	static GameObject healthBarPrefab, rivalHealthBarPrefab, policeHealthBarPrefab, rivalCursorPrefab, policeCursorPrefab,
 		nearMissColliderPrefab, roadSmokeEffectPrefab, groundSmokeEffectPrefab, skidMarkPrefab, backCamPrefab;
@@ -125,7 +127,6 @@ public static partial class Scenes
 		point.tag = tag;
 		point.layer = LayerMask.NameToLayer("Ignore Raycast");
 		GameObject gate = Obj(tag + "Gate", point.transform);
-		gate.tag = tag;
 		gate.layer = LayerMask.NameToLayer("Ignore Raycast");
 		BoxCollider trigger = gate.AddComponent<BoxCollider>();
 		trigger.isTrigger = true;
@@ -191,13 +192,11 @@ public static partial class Scenes
 			route.endPoints[i] = nodes[eventEnds[i]];
 		}
 
-		// Spawn markers: the first marker of each event's path (reversed where the path runs against the
-		// road's markers), and the middle of DA for free ride.
-		RoadMarker[] ae = roads["road_AE"], cf = roads["road_CF"], eb = roads["road_EB"], fd = roads["road_FD"],
-			ef = roads["road_EF"], da = roads["road_DA"];
-		Transform[] spawnNodes = { ae[0].transform, cf[0].transform, eb[eb.Length - 1].transform, fd[fd.Length - 1].transform,
-			ef[0].transform, ef[ef.Length - 1].transform, da[da.Length / 2].transform };
-		bool[] spawnReversed = { false, false, true, true, false, true, false };
+		// Spawn markers: the marker of each event's start node, facing the way of its path (reversed where
+		// the path runs against the road's markers), and the middle of EF for free ride.
+		Transform[] spawnNodes = { Marker(roads["road_AE"], "P"), Marker(roads["road_CF"], "S"), Marker(roads["road_EB"], "Q"),
+			Marker(roads["road_FD"], "T"), Marker(roads["road_BC"], "R"), Marker(roads["road_DA"], "U"), roads["road_EF"][22].transform };
+		bool[] spawnReversed = { false, false, true, true, false, false, false };
 
 		GameObject statistics = Obj("GameIstatistics");
 		statistics.AddComponent<GameIstatistics>();
@@ -341,6 +340,26 @@ public static partial class Scenes
 		{ "C", new Vector3(800, 2, 400) }, { "F", new Vector3(500, 2, 400) }, { "D", new Vector3(0, 2, 400) },
 	};
 
+	// The nodes in the middle of the loop's roads, each on a marker.
+	static readonly Dictionary<string, Vector3> middles = new Dictionary<string, Vector3>
+	{
+		{ "P", new Vector3(150, 2, 0) }, { "Q", new Vector3(550, 2, 0) }, { "R", new Vector3(800, 2, 200) },
+		{ "S", new Vector3(650, 2, 400) }, { "T", new Vector3(250, 2, 400) }, { "U", new Vector3(0, 2, 200) },
+	};
+
+	static Transform Marker(RoadMarker[] road, string node)
+	{
+		RoadMarker nearest = road[0];
+		foreach (RoadMarker marker in road)
+		{
+			if (Vector3.Distance(marker.getPosition(), middles[node]) < Vector3.Distance(nearest.getPosition(), middles[node]))
+			{
+				nearest = marker;
+			}
+		}
+		return nearest.transform;
+	}
+
 	// The roads as marker groups, joined at the junctions, then indexed by RoadMarkerManager.
 	static Dictionary<string, RoadMarker[]> BuildRoads()
 	{
@@ -411,7 +430,7 @@ public static partial class Scenes
 	}
 
 	// The route graph with NodeManager's tools: a first node, its connected nodes in turn round the
-	// loop A E B C F D, the loop's last link and the cross road, then the edges and their markers.
+	// loop A P E Q B R C S F T D U, the loop's last link and the cross road, then the edges and their markers.
 	static Dictionary<string, Node> BuildNodes()
 	{
 		GameObject managerObj = Obj("nodeManager");
@@ -423,15 +442,15 @@ public static partial class Scenes
 		Node node = managerObj.GetComponentInChildren<Node>();
 		node.transform.position = junctions["A"];
 		nodes["A"] = node;
-		foreach (string next in new[] { "E", "B", "C", "F", "D" })
+		foreach (string next in new[] { "P", "E", "Q", "B", "R", "C", "S", "F", "T", "D", "U" })
 		{
 			node.newConnectedNode(node.transform);
 			Node added = node.connectedNodes[node.connectedNodes.Length - 1].GetComponent<Node>();
-			added.transform.position = junctions[next];
+			added.transform.position = junctions.ContainsKey(next) ? junctions[next] : middles[next];
 			nodes[next] = added;
 			node = added;
 		}
-		node.connectNodes(nodes["D"], nodes["A"]);
+		node.connectNodes(nodes["U"], nodes["A"]);
 		node.connectNodes(nodes["E"], nodes["F"]);
 		manager.fixNodeNames();
 		manager.generateEdges();

@@ -68,6 +68,7 @@ public static partial class Scenes
 		}
 		AndroidActivity.Reset();
 		GPGMultiplayer.Reset();
+		LocationData.load();
 	}
 
 	static object Copy(object value)
@@ -198,12 +199,11 @@ public static partial class Scenes
 		control.price = index * 5000;
 		control.minLevel = index / 2;
 		control.defaultBodyColor = index % 5;
-		control.topSpeed = 0.3f + index * 0.04f;
-		control.acceleration = 0.3f + index * 0.04f;
-		control.brake = 0.3f + index * 0.03f;
-		control.strength = 0.3f + index * 0.03f;
-		control.steering = 0.4f + index * 0.02f;
-		control.maxTopSpeed = 150 + index * 8;
+		control.topSpeed = 0.55f + index * 0.025f;
+		control.acceleration = 0.5f + index * 0.03f;
+		control.brake = 0.5f + index * 0.03f;
+		control.strength = 0.4f + index * 0.03f;
+		control.steering = 0.5f + index * 0.02f;
 		control.isInterior = true;
 		control.soundFxPrefab = SoundFxPrefab();
 
@@ -325,6 +325,7 @@ public static partial class Scenes
 
 		SettingsMenuOperations settings = menu.settingsMenuPanel.AddComponent<SettingsMenuOperations>();
 		settings.selectCarMenuOps = selectCar;
+		settings.mainMenuObj = menu.mainMenuPanel;
 		Fill(settings);
 		foreach (Slider slider in new[] { settings.musicSlider, settings.soundSlider, settings.tiltSlider })
 		{

@@ -120,6 +120,7 @@ namespace UnityEngine
 					while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0)
 					{
 						fixedAccumulator -= Time.fixedDeltaTime;
+						RunStarts();
 						Time.inFixedStep = true;
 						CallAll("FixedUpdate");
 						Time.inFixedStep = false;
@@ -131,6 +132,7 @@ namespace UnityEngine
 				{
 					fixedAccumulator = 0;
 				}
+				RunStarts();
 				CallAll("Update");
 				RunInvokes();
 				Coroutines.Resume();
