@@ -150,7 +150,7 @@ public static partial class Scenes
 		vehicle.AddComponent<Rigidbody>().mass = index == 2 ? 3000 : 1200;
 		BoxCollider box = vehicle.AddComponent<BoxCollider>();
 		box.size = index == 2 ? new Vector3(2.4f, 2.6f, 7f) : new Vector3(2, 1.4f, 4.4f);
-		box.center = new Vector3(0, 0.5f, 0);
+		box.center = new Vector3(0, index == 2 ? 1.1f : 0.5f, 0);   // the bottom 0.2 under the wheel centres: wheels on the ground
 		vehicle.AddComponent<AudioSource>().clip = new AudioClip { name = "trafficEngine" };
 		VehicleControl control = vehicle.AddComponent<VehicleControl>();
 		control.bigVehicle = index == 2;

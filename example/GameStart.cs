@@ -11,7 +11,6 @@ public class GameStart
 {
 	readonly Action<string> output;
 	readonly Dictionary<Text, string> shownTexts = new Dictionary<Text, string>();
-	int shownLevel = -1;
 
 	public GameStart(Action<string> output)
 	{
@@ -19,6 +18,11 @@ public class GameStart
 		Engine.Reset();
 		StandInLog.Reported += line => output("call " + line);
 		Scenes.ResetGameStatics();
+		Scenes.Loaded = name =>
+		{
+			shownTexts.Clear();
+			output("scene " + name);
+		};
 		Scenes.Register();
 		Application.LoadLevel((int)GameScenes.MAINMENU);
 		Engine.Frame();
@@ -144,15 +148,9 @@ public class GameStart
 		output(name + " = " + Convert.ToString(field.GetValue(null), CultureInfo.InvariantCulture));
 	}
 
-	// What changed on screen: a scene load, and the texts of active objects.
+	// What changed on screen: the texts of active objects.
 	void Report()
 	{
-		if (Application.loadedLevel != shownLevel)
-		{
-			shownLevel = Application.loadedLevel;
-			shownTexts.Clear();
-			output("scene " + Application.loadedLevelName);
-		}
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 		{
 			if (!text.gameObject.activeInHierarchy)

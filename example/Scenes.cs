@@ -12,15 +12,23 @@ public static partial class Scenes
 
 	public static void Register()
 	{
-		Engine.RegisterScene((int)GameScenes.MAINMENU, "MAINMENU", BuildMainMenu);
-		Engine.RegisterScene((int)GameScenes.GAMELOADING, "GameLoadingScene", BuildLoading);
-		Engine.RegisterScene((int)GameScenes.GAME, "GAME", BuildGame);
+		Scene(GameScenes.MAINMENU, "MAINMENU", BuildMainMenu);
+		Scene(GameScenes.GAMELOADING, "GameLoadingScene", BuildLoading);
+		Scene(GameScenes.GAME, "GAME", BuildGame);
 		RegisterResources();
 		carPrefabs = new GameObject[16];
 		for (int i = 0; i < carPrefabs.Length; i++)
 		{
 			carPrefabs[i] = CarPrefab(i);
 		}
+	}
+
+	// a scene's build, told to the start as it loads
+	public static Action<string> Loaded;
+
+	static void Scene(GameScenes index, string name, Action build)
+	{
+		Engine.RegisterScene((int)index, name, () => { Loaded?.Invoke(name); build(); });
 	}
 
 	static Dictionary<FieldInfo, object> initialStatics;
@@ -71,11 +79,22 @@ public static partial class Scenes
 		LocationData.load();
 	}
 
+	static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
+
 	static object Copy(object value)
 	{
 		if (value is Array array)
 		{
-			return array.Clone();
+			Array copy = (Array)array.Clone();
+			for (int i = 0; i < copy.Length; i++)
+			{
+				object item = copy.GetValue(i);
+				if (item != null && item.GetType().Assembly == typeof(GameData).Assembly && !(item is UnityEngine.Object))
+				{
+					copy.SetValue(memberwiseClone.Invoke(item, null), i);
+				}
+			}
+			return copy;
 		}
 		if (value is ICollection && value.GetType().IsGenericType)
 		{
@@ -287,6 +306,9 @@ public static partial class Scenes
 		cameraObj.AddComponent<Camera>();
 		cameraObj.AddComponent<AudioSource>().clip = new AudioClip { name = "menuMusic" };
 		cameraObj.AddComponent<LensDirtiness>();
+		// first of the menu's scripts (as its script execution order): its Start loads the saved GameData
+		// before SelectCarMenuOperations.Start saves it
+		MenuCameraControl menuCamera = cameraObj.AddComponent<MenuCameraControl>();
 		Transform canvas = Obj("Canvas").transform;
 
 		MenuManager menu = cameraObj.AddComponent<MenuManager>();
@@ -336,7 +358,6 @@ public static partial class Scenes
 			toggle.onValueChanged.AddListener(v => settings.toggleButtonValuesChanged());
 		}
 
-		MenuCameraControl menuCamera = cameraObj.AddComponent<MenuCameraControl>();
 		menuCamera.carPrefabs = carPrefabs;
 		menuCamera.carIndexes = new int[16];
 		menuCamera.uiCamera = Obj("uiCamera", canvas).AddComponent<Camera>();

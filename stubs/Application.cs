@@ -136,6 +136,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			StandInLog.Report("Application.Quit");
+			PlayerPrefs.Save();  // as Unity writes them on quit
 		}
 
 		public static void OpenURL(string url)

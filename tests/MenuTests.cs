@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The main menu's jobs, run from the start as a person clicks them.
@@ -39,7 +38,7 @@ public class MenuTests
 		p.Run("set musicBtn false", "frames 1");
 		Assert.False(music.isPlaying);
 		p.Run(ToCars, "seconds 2");
-		Assert.True(Vector3.Distance(cam.position, Vector3.zero) < 3.5f);
+		Assert.True(Vector3.Distance(cam.position, Vector3.zero) < 3.5f && Vector3.Angle(cam.forward, -cam.position) < 15);
 	}
 
 	[Fact]
@@ -251,8 +250,19 @@ public class MenuTests
 		Assert.True(GameData.isSocialEnabled);
 		Assert.Equal(1, PlayerPrefs.GetInt("isSocialEnabled", 0));
 		p.Run("click mainMenuPanel MainMenuPanelControl.showLeaderboards", "click mainMenuPanel MainMenuPanelControl.startMultiplayer");
-		Assert.Equal(1, p.Out.FindAll(l => l == "call PlayGameServices.authenticate()").Count);
+		Assert.Single(p.Out.FindAll(l => l == "call PlayGameServices.authenticate()"));
 		Assert.True(p.Shows("call PlayGameServices.showLeaderboards()"));
 		Assert.Equal(GameState.SELECTCAR, GameData.CURRENT_GAME_STATE);
+	}
+
+	[Fact]
+	public void CreditAndSettingsSurviveQuitAndRestart()
+	{
+		Play p = new Play().Run(ToSettings, Settings + "load", Settings + "changeMeter 1", "key Escape down", "key Escape up");
+		GameData.addCredit(2000);
+		p.Run("click MainCamera MenuManager.quitApplication");
+		new GameStart(line => { });
+		Assert.Equal(2000, GameData.getCredit());
+		Assert.Equal(MetricType.MILE, GameData.CURRENT_METRIC_TYPE);
 	}
 }
