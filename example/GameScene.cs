@@ -155,6 +155,7 @@ public static partial class Scenes
 		VehicleControl control = vehicle.AddComponent<VehicleControl>();
 		control.bigVehicle = index == 2;
 		control.maxSpeed = index == 2 ? 14 : 18 + index * 4;
+		control.brakeTorque = 1500;
 		return vehicle;
 	}
 
@@ -276,8 +277,10 @@ public static partial class Scenes
 		inGame.inGameCamera = gameCamera;
 		inGame.eventDesc = Panel("eventDesc", inGame.transform);
 		inGame.eventDesc.AddComponent<EventDescControl>();
+		inGame.eventDesc.AddComponent<EventDescClip>();
 		inGame.missionDesc = Panel("missionDesc", inGame.transform);
 		inGame.missionDesc.AddComponent<EventDescControl>();
+		inGame.missionDesc.AddComponent<EventDescClip>();
 		inGame.helpPanel = InactivePanel("helpPanel", inGame.transform);
 		inGame.abortMultiPanel = InactivePanel("abortMultiPanel", inGame.transform);
 		inGame.abortMultiPanel.AddComponent<AbortMatchControl>();
@@ -459,7 +462,7 @@ public static partial class Scenes
 	}
 
 	// One TrafficLightControl; its "Group1" stops cover the loop's roads into E and F, "Group2" the
-	// cross road's, each a trigger on the driving side 20 units before the junction.
+	// cross road's, each a trigger on the driving side 50 units before the junction (a braking distance).
 	static void BuildTrafficLights()
 	{
 		GameObject lights = Obj("trafficLights");
@@ -480,7 +483,7 @@ public static partial class Scenes
 		Vector3 right = new Vector3(direction.z, 0, -direction.x);
 		GameObject stop = Obj("stop_" + from + to, group);
 		stop.layer = LayerMask.NameToLayer("Ignore Raycast");
-		stop.transform.position = new Vector3(junctions[to].x, 1, junctions[to].z) - direction * 20 + right * 7;
+		stop.transform.position = new Vector3(junctions[to].x, 1, junctions[to].z) - direction * 50 + right * 7;
 		stop.transform.rotation = Quaternion.LookRotation(direction);
 		BoxCollider trigger = stop.AddComponent<BoxCollider>();
 		trigger.isTrigger = true;

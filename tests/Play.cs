@@ -11,8 +11,9 @@ public class Play
 	public readonly List<string> Out = new List<string>();
 	public readonly GameStart Start;
 
-	public Play()
+	public Play(int seed = 0)
 	{
+		Random.seed = seed;
 		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "cardriving-tests.prefs");
 		File.Delete(PlayerPrefs.path);
 		Start = new GameStart(Out.Add);

@@ -51,7 +51,6 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 
 	const float maxNitroFuel = 2f;
 	const float nitroUsePerSecond = 0.4f;
-	const float nitroRefillPerSecond = 0.05f;
 	const float nitroBonus = 0.25f;
 	//km/h shown by the HUD (GameData.GetSpeedString) from which driving counts as high speed
 	const float highSpeedShown = 100f;
@@ -188,7 +187,8 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 			if(nitroFuelVal <= 0)
 				isNitro = false;
 		} else if(GameData.CURRENT_GAME_STATE == GameState.PLAY){
-			nitroFuelVal = Mathf.Min(maxNitroFuel, nitroFuelVal + nitroRefillPerSecond * Time.deltaTime);
+			//the nitro upgrade "decreases nitro charge time": 0.05 fuel a second at its lowest, 0.25 at its top
+			nitroFuelVal = Mathf.Min(maxNitroFuel, nitroFuelVal + baseCarControl.nitroUpgrade * Time.deltaTime);
 		}
 
 		if(Time.frameCount % 10 == 0)
@@ -319,6 +319,7 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 		float speed = localVelocity.z;
 		float topSpeedMs = topSpeed / 3.6f;
 		float motorAcc = 0;
+		float nitroAcc = 0;
 		float brakeAcc = 0;
 		bool nitroOn = isNitro && nitroFuelVal > 0;
 
@@ -334,8 +335,9 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 				if(speed < limit){
 					float gearFactor = 1.3f - 0.15f * currentGear;
 					motorAcc = (3f + 7f * baseCarControl.acceUpgrade) * gearFactor * throttle;
+					//nitro pushes the car itself: the tyres' grip already bounds the motor at low speed
 					if(nitroOn)
-						motorAcc += 4f + 16f * baseCarControl.nitroUpgrade;
+						nitroAcc = 4f + 16f * baseCarControl.nitroUpgrade;
 				} else {
 					brakeAcc = Mathf.Min(8f, (speed - limit) * 2f);
 				}
@@ -352,8 +354,11 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 			brakeAcc = 0.8f;
 		}
 
-		if(!canDrive)
+		if(!canDrive){
 			motorAcc = 0;
+			nitroAcc = 0;
+		}
+		_rigidbody.AddForce(trans.forward * nitroAcc * mass);
 
 		int driveCount = 0;
 		foreach(Wheel w in wheels){

@@ -59,6 +59,7 @@ public class BaseAIControl : MonoBehaviour {
 
     private const float maxMotorTorque = 1800f;
     private const float maxBrakeTorque = 3000f;
+    private const float rayBrakeTorque = 500f;
     private const float maxSteerAngle = 30f;
     private const float rotationAngleCoef = 2f;
     private const float rotationSpeedFactorCoef = 0.25f;
@@ -201,7 +202,9 @@ public class BaseAIControl : MonoBehaviour {
         if(reverseTime > 0f){
             motor = -gearTorques[0] * Mathf.Max(0.3f, acce);
         } else if(isBrake){
-            brake = maxBrakeTorque * brakeCoef * Mathf.Min(1f, hitDistanceBrakeCoef);
+            //as VehicleControl: the ray's coefficient (0.25 at its end, more when closer) scales a light brake, so the
+            //car closes up on what is ahead instead of stopping at the ray's length
+            brake = rayBrakeTorque * brakeCoef * hitDistanceBrakeCoef;
         } else if(speed < velocityLimit){
             motor = gearTorques[currentGear] * Mathf.Max(0.2f, acce);
         } else if(speed > 0f){
@@ -272,6 +275,20 @@ public class BaseAIControl : MonoBehaviour {
             w.spin = Mathf.Repeat(w.spin + forwardSpeed / radius * Mathf.Rad2Deg * Time.fixedDeltaTime, 360f);
             float steer = w.steerWheel ? w.collider.steerAngle : 0f;
             w.graphic.localRotation = Quaternion.Euler(w.spin, steer, 0f);
+        }
+    }
+
+    //a race rival through the finish line has finished: BaseCarControl.updateRacePosition counts it ahead of the player
+    void OnTriggerEnter (Collider coll) {
+        if(GameData.CURRENT_GAME_TYPE != GameType.RACE || baseCarControl == null || baseCarControl.carType != CarType.RIVAL)
+            return;
+        for(Transform t = coll.transform; t != null; t = t.parent){
+            if(t.tag == "finishPoint"){
+                baseCarControl.raceFinished = true;
+                GameIstatistics.racersFinished[baseCarControl.raceIndex] = true;
+                GameIstatistics.racersFinishDistance[baseCarControl.raceIndex] = 0;
+                return;
+            }
         }
     }
 
