@@ -18,9 +18,6 @@ namespace UnityEngine
 		public static float maximumDeltaTime = 1 / 3f;
 		public static int frameCount;
 		public static float time;
-		public static float fixedTime;
-		public static float timeSinceLevelLoad;
-		public static float realtimeSinceStartup;
 		internal static double unscaledTotal;
 
 		// Inside FixedUpdate Unity answers the fixed step, as here.
@@ -29,27 +26,12 @@ namespace UnityEngine
 			get { return inFixedStep ? fixedDeltaTime : Engine.frameTime * scale; }
 		}
 
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
-		public static float unscaledDeltaTime
-		{
-			get { return Engine.frameTime; }
-		}
-
-		public static float unscaledTime
-		{
-			get { return (float)unscaledTotal; }
-		}
-
 		internal static void Reset()
 		{
 			scale = 1f;
 			fixedDeltaTime = 0.02f;
 			frameCount = 0;
-			time = fixedTime = timeSinceLevelLoad = realtimeSinceStartup = 0f;
+			time = 0f;
 			unscaledTotal = 0;
 			inFixedStep = false;
 		}
@@ -59,9 +41,7 @@ namespace UnityEngine
 			float dt = Engine.frameTime * scale;
 			frameCount++;
 			time += dt;
-			timeSinceLevelLoad += dt;
 			unscaledTotal += Engine.frameTime;
-			realtimeSinceStartup = (float)unscaledTotal;
 		}
 	}
 
@@ -76,45 +56,17 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
+		Android = 11
 	}
 
 	public static class Application
 	{
 		public static int loadedLevel;
 		public static string loadedLevelName = "";
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 
 		public static RuntimePlatform platform
 		{
 			get { return RuntimePlatform.Android; }
-		}
-
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return true; }
-		}
-
-		public static bool isLoadingLevel
-		{
-			get { return false; }
-		}
-
-		public static string persistentDataPath
-		{
-			get { return System.IO.Path.GetTempPath(); }
 		}
 
 		public static void LoadLevel(int index)
@@ -139,11 +91,6 @@ namespace UnityEngine
 			PlayerPrefs.Save();  // as Unity writes them on quit
 		}
 
-		public static void OpenURL(string url)
-		{
-			StandInLog.Report("Application.OpenURL(" + url + ")");
-		}
-
 		internal static void Reset()
 		{
 			loadedLevel = 0;
@@ -155,15 +102,6 @@ namespace UnityEngine
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static float dpi = 320;
-		public static int sleepTimeout;
-		public static bool fullScreen = true;
-	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	// Kept quiet: messages go to standard error only when STANDIN_DEBUG is set.
@@ -171,37 +109,14 @@ namespace UnityEngine
 	{
 		static readonly bool verbose = Environment.GetEnvironmentVariable("STANDIN_DEBUG") != null;
 
-		public static bool isDebugBuild
-		{
-			get { return false; }
-		}
-
 		public static void Log(object message)
 		{
 			Write("Log", message);
 		}
 
-		public static void LogWarning(object message)
-		{
-			Write("Warning", message);
-		}
-
 		public static void LogError(object message)
 		{
 			Write("Error", message);
-		}
-
-		public static void LogException(Exception exception)
-		{
-			Write("Exception", exception);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
-		{
 		}
 
 		static void Write(string kind, object message)

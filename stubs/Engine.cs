@@ -21,13 +21,12 @@ namespace UnityEngine
 		static float fixedAccumulator;
 		static bool inFrame, building, loading;
 		static int pendingLevel = -1;
-		internal static int frameSerial;  // counts frames begun, for coroutines started between frames
 
 		class InvokeEntry
 		{
 			public MonoBehaviour target;
 			public string method;
-			public float due, rate;
+			public float due;
 			public long order;
 		}
 
@@ -47,7 +46,6 @@ namespace UnityEngine
 			scenes.Clear();
 			destroys.Clear();
 			invokes.Clear();
-			Coroutines.running.Clear();
 			exceptions.Clear();
 			reported.Clear();
 			fixedAccumulator = 0;
@@ -110,7 +108,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			inFrame = true;
-			frameSerial++;
 			try
 			{
 				RunStarts();
@@ -125,7 +122,6 @@ namespace UnityEngine
 						CallAll("FixedUpdate");
 						Time.inFixedStep = false;
 						PhysicsWorld.Step(Time.fixedDeltaTime);
-						Time.fixedTime += Time.fixedDeltaTime;
 					}
 				}
 				else
@@ -135,7 +131,6 @@ namespace UnityEngine
 				RunStarts();
 				CallAll("Update");
 				RunInvokes();
-				Coroutines.Resume();
 				CallAll("LateUpdate");
 				RunDestroys();
 			}
@@ -286,10 +281,6 @@ namespace UnityEngine
 			foreach (Component c in go.components.ToArray())
 			{
 				Disable(c);
-				if (c is MonoBehaviour)
-				{
-					Coroutines.StopAll((MonoBehaviour)c);
-				}
 			}
 			foreach (Transform child in go.transform.children.ToArray())
 			{
@@ -385,24 +376,18 @@ namespace UnityEngine
 				}
 				behaviours.Remove(mb);
 				CancelInvokes(mb, null);
-				Coroutines.StopAll(mb);
 			}
 			c.destroyed = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
-			invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + time, rate = rate, order = invokeCount++ });
+			invokes.Add(new InvokeEntry { target = target, method = method, due = Time.time + time, order = invokeCount++ });
 		}
 
 		internal static void CancelInvokes(MonoBehaviour target, string method)
 		{
 			invokes.RemoveAll(e => e.target == (object)target && (method == null || e.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Exists(e => e.target == (object)target && (method == null || e.method == method));
 		}
 
 		static void RunInvokes()
@@ -420,14 +405,7 @@ namespace UnityEngine
 					invokes.Remove(e);
 					continue;
 				}
-				if (e.rate > 0)
-				{
-					e.due += e.rate;
-				}
-				else
-				{
-					invokes.Remove(e);
-				}
+				invokes.Remove(e);
 				Messages.Call(e.target, e.method);
 			}
 		}
@@ -472,7 +450,6 @@ namespace UnityEngine
 				}
 				Application.loadedLevel = index;
 				Application.loadedLevelName = scene.Key;
-				Time.timeSinceLevelLoad = 0;
 				// Scene data first, then Awake and OnEnable of all, as a Unity scene load.
 				building = true;
 				try

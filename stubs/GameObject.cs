@@ -15,10 +15,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -28,22 +24,9 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public GameObject(string name, params Type[] componentTypes) : this(name)
-		{
-			foreach (Type t in componentTypes)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return ownTransform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool activeSelf
@@ -90,11 +73,6 @@ namespace UnityEngine
 			active = value;
 		}
 
-		public bool CompareTag(string otherTag)
-		{
-			return tag == otherTag;
-		}
-
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
@@ -130,18 +108,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components)
-			{
-				if (type.IsInstanceOfType(c) && !c.destroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public Component GetComponent(string type)
 		{
 			foreach (Component c in components)
@@ -167,32 +133,12 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> found = new List<Component>();
-			foreach (Component c in components)
-			{
-				if (type.IsInstanceOfType(c) && !c.destroyed)
-				{
-					found.Add(c);
-				}
-			}
-			return found.ToArray();
-		}
-
 		// This object and its children depth first; inactive objects are left out unless includeInactive.
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> found = new List<T>();
 			CollectInChildren(this, includeInactive, found);
 			return found.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> all = new List<Component>();
-			CollectInChildren(this, includeInactive, all);
-			return all.FindAll(c => type.IsInstanceOfType(c)).ToArray();
 		}
 
 		static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found)
@@ -220,41 +166,6 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			Component[] all = GetComponentsInChildren(type, includeInactive);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; (object)t != null; t = t.parent)
-			{
-				if (t.gameObject.activeInHierarchy)
-				{
-					T c = t.gameObject.GetComponent<T>();
-					if (c != null)
-					{
-						return c;
-					}
-				}
-			}
-			return default(T);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transform; (object)t != null; t = t.parent)
-			{
-				if (includeInactive || t.gameObject.activeInHierarchy)
-				{
-					found.AddRange(t.gameObject.GetComponents<T>());
-				}
-			}
-			return found.ToArray();
-		}
-
 		// Calls the named method on every MonoBehaviour of this object, as Unity does.
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -262,32 +173,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy)
-			{
-				return;
-			}
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.children.ToArray())
-			{
-				child.gameObject.BroadcastMessage(methodName, parameter, options);
-			}
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform t = transform; (object)t != null; t = t.parent)
-			{
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
@@ -336,11 +221,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

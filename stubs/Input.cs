@@ -5,20 +5,13 @@ namespace UnityEngine
 {
 	public enum TouchPhase
 	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
+		Moved = 1
 	}
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -30,8 +23,6 @@ namespace UnityEngine
 		static Vector3 accel;
 		static Touch[] currentTouches = new Touch[0];
 		static Vector3 mouse;
-
-		public static bool multiTouchEnabled = true;
 
 		// The start's side: a key goes down or up; GetKeyDown / GetKeyUp answer true for the one frame after.
 		public static void SetKey(KeyCode key, bool down)
@@ -56,12 +47,6 @@ namespace UnityEngine
 			currentTouches = touches ?? new Touch[0];
 		}
 
-		public static void SetMouse(Vector3 position, bool button0)
-		{
-			mouse = position;
-			SetKey(KeyCode.Mouse0, button0);
-		}
-
 		internal static void EndFrame()
 		{
 			pressed.Clear();
@@ -81,29 +66,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyOf(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyOf(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyOf(name)); }
-
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return pressed.Count > 0; } }
-
-		static KeyCode KeyOf(string name)
-		{
-			switch (name)
-			{
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				case "space": return KeyCode.Space;
-				case "escape": return KeyCode.Escape;
-				case "return": return KeyCode.Return;
-				default:
-					KeyCode k;
-					return System.Enum.TryParse(name, true, out k) ? k : KeyCode.None;
-			}
-		}
 
 		// Horizontal: left/right arrows; Vertical: down/up arrows; -1, 0 or 1.
 		public static float GetAxis(string axisName)
@@ -116,30 +78,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
-		}
-
 		static float Axis(KeyCode negative, KeyCode positive)
 		{
 			return (GetKey(positive) ? 1f : 0f) - (GetKey(negative) ? 1f : 0f);
-		}
-
-		public static bool GetButton(string buttonName) { return ButtonKey(buttonName) != KeyCode.None && GetKey(ButtonKey(buttonName)); }
-		public static bool GetButtonDown(string buttonName) { return ButtonKey(buttonName) != KeyCode.None && GetKeyDown(ButtonKey(buttonName)); }
-		public static bool GetButtonUp(string buttonName) { return ButtonKey(buttonName) != KeyCode.None && GetKeyUp(ButtonKey(buttonName)); }
-
-		static KeyCode ButtonKey(string buttonName)
-		{
-			switch (buttonName)
-			{
-				case "Jump": return KeyCode.Space;
-				case "Fire1": return KeyCode.LeftControl;
-				case "Submit": return KeyCode.Return;
-				case "Cancel": return KeyCode.Escape;
-				default: return KeyCode.None;
-			}
 		}
 
 		public static Vector3 acceleration { get { return accel; } }
@@ -147,12 +88,6 @@ namespace UnityEngine
 		public static Touch[] touches { get { return (Touch[])currentTouches.Clone(); } }
 		public static int touchCount { get { return currentTouches.Length; } }
 
-		public static Touch GetTouch(int index)
-		{
-			return currentTouches[index];
-		}
-
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 	}

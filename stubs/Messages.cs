@@ -1,6 +1,5 @@
-// Stand-in for Unity's message calls and coroutines (UnityEngine): methods found by name, private too, in any base class.
+// Stand-in for Unity's message calls (UnityEngine): methods found by name, private too, in any base class.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -82,13 +81,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static object Call(MonoBehaviour target, string name, object arg, bool hasArg)
-		{
-			object result;
-			TryCall(target, name, arg, hasArg, out result);
-			return result;
-		}
-
 		internal static void Call(MonoBehaviour target, string name)
 		{
 			object result;
@@ -113,126 +105,6 @@ namespace UnityEngine
 				}
 			}
 			return received;
-		}
-	}
-
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float seconds;
-
-		public WaitForSeconds(float seconds)
-		{
-			this.seconds = seconds;
-		}
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
-	public sealed class Coroutine : YieldInstruction
-	{
-		internal IEnumerator routine;
-		internal MonoBehaviour owner;
-		internal string methodName;
-		internal float waitUntil;
-		internal Coroutine waitFor;
-		internal bool done;
-		internal int lastStepFrame = -1;
-	}
-
-	// Coroutines run to their first yield at once, then resume after Update (WaitForSeconds in scaled time).
-	internal static class Coroutines
-	{
-		internal static readonly List<Coroutine> running = new List<Coroutine>();
-
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
-		{
-			Coroutine c = new Coroutine { routine = routine, owner = owner, methodName = methodName };
-			running.Add(c);
-			Step(c);
-			return c;
-		}
-
-		static void Step(Coroutine c)
-		{
-			c.lastStepFrame = Engine.frameSerial;
-			bool more;
-			try
-			{
-				more = c.routine.MoveNext();
-			}
-			catch (Exception e)
-			{
-				Engine.ReportException(c.owner, c.methodName ?? "coroutine", e);
-				more = false;
-			}
-			if (!more)
-			{
-				c.done = true;
-				running.Remove(c);
-				return;
-			}
-			object current = c.routine.Current;
-			c.waitUntil = 0;
-			c.waitFor = null;
-			if (current is WaitForSeconds)
-			{
-				c.waitUntil = Time.time + ((WaitForSeconds)current).seconds;
-			}
-			else if (current is Coroutine)
-			{
-				c.waitFor = (Coroutine)current;
-			}
-			else if (current is IEnumerator)
-			{
-				c.waitFor = Start(c.owner, (IEnumerator)current, null);
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, string methodName, IEnumerator routine)
-		{
-			foreach (Coroutine c in running.ToArray())
-			{
-				if (c.owner == (object)owner && (methodName == null || c.methodName == methodName) && (routine == null || c.routine == routine))
-				{
-					c.done = true;
-					running.Remove(c);
-				}
-			}
-		}
-
-		internal static void StopAll(MonoBehaviour owner)
-		{
-			Stop(owner, null, null);
-		}
-
-		internal static void Resume()
-		{
-			foreach (Coroutine c in running.ToArray())
-			{
-				if (c.done || !running.Contains(c))
-				{
-					continue;
-				}
-				if (c.waitFor != null && !c.waitFor.done)
-				{
-					continue;
-				}
-				if (c.waitUntil > Time.time || c.lastStepFrame == Engine.frameSerial)
-				{
-					continue;
-				}
-				Step(c);
-			}
 		}
 	}
 }

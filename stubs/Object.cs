@@ -16,11 +16,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return RuntimeHelpers.GetHashCode(this);
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";
@@ -72,19 +67,9 @@ namespace UnityEngine
 			return RuntimeHelpers.GetHashCode(this);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Cloner.Instantiate(original, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
 		}
 
 		// Done at frame end (or after t seconds of scaled time).

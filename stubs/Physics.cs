@@ -13,12 +13,6 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		public static bool raycastsHitTriggers = true;   // Unity 4's default
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return PhysicsWorld.Raycast(origin, direction, distance, layerMask, out hit);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return PhysicsWorld.Raycast(origin, direction, distance, layerMask, out hitInfo);
@@ -30,31 +24,19 @@ namespace UnityEngine
 			return PhysicsWorld.OverlapSphere(position, radius, layerMask);
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-		{
-			PhysicsWorld.IgnorePair(collider1, collider2, ignore);
-		}
-
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
 		{
 			PhysicsWorld.layerIgnored[layer1 & 31, layer2 & 31] = ignore;
 			PhysicsWorld.layerIgnored[layer2 & 31, layer1 & 31] = ignore;
 		}
-
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return PhysicsWorld.layerIgnored[layer1 & 31, layer2 & 31]; }
 	}
 
 	public struct RaycastHit
 	{
-		internal Vector3 _point, _normal;
 		internal float _distance;
 		internal Collider _collider;
 
-		public Vector3 point { get { return _point; } }
-		public Vector3 normal { get { return _normal; } }
 		public float distance { get { return _distance; } }
-		public Collider collider { get { return _collider; } }
-		public Rigidbody rigidbody { get { return _collider != null ? _collider.attachedRigidbody : null; } }
 		// As Unity: the rigidbody's transform if the collider has one, else the collider's.
 		public Transform transform
 		{
@@ -87,13 +69,6 @@ namespace UnityEngine
 			names[13] = "roadMarker";
 		}
 
-		int mask;
-		public int value { get { return mask; } set { mask = value; } }
-
-		public static implicit operator int(LayerMask m) { return m.mask; }
-		public static implicit operator LayerMask(int m) { return new LayerMask { mask = m }; }
-
 		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
 	}
 }

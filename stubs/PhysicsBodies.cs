@@ -1,6 +1,4 @@
 // Stand-in for Unity's physics (UnityEngine): Rigidbody, forces, and the Collision a contact reports.
-using System;
-
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
@@ -20,7 +18,7 @@ namespace UnityEngine
 
 		bool _comSet;
 		Vector3 _com;
-		internal Vector3 _force, _torque, _impulse, _angularImpulse;   // world space, until the next step
+		internal Vector3 _force, _impulse;   // world space, until the next step
 
 		// Local to the transform (its rotation, not its scale). Unset, the centre of the body's colliders.
 		public Vector3 centerOfMass
@@ -44,47 +42,6 @@ namespace UnityEngine
 				case ForceMode.VelocityChange: _impulse += force * mass; break;
 			}
 		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-
-		// Torque in world space; Acceleration and VelocityChange ignore the inertia, as Unity's do not (plain).
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: _torque += torque; break;
-				case ForceMode.Acceleration: _torque += torque * mass; break;
-				case ForceMode.Impulse: _angularImpulse += torque; break;
-				case ForceMode.VelocityChange: _angularImpulse += torque * mass; break;
-			}
-		}
-
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
-
-		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(force, mode);
-			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
-		}
-
-		public Vector3 GetPointVelocity(Vector3 worldPoint)
-		{
-			return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass);
-		}
-
-		public Vector3 GetRelativePointVelocity(Vector3 relativePoint) { return GetPointVelocity(transform.TransformPoint(relativePoint)); }
-	}
-
-	public struct ContactPoint
-	{
-		internal Vector3 _point, _normal;
-		internal Collider _this, _other;
-		public Vector3 point { get { return _point; } }
-		public Vector3 normal { get { return _normal; } }   // from the other collider towards this one
-		public Collider thisCollider { get { return _this; } }
-		public Collider otherCollider { get { return _other; } }
 	}
 
 	// What OnCollisionEnter receives: the other side of the contact.
@@ -93,13 +50,8 @@ namespace UnityEngine
 		internal Rigidbody _rigidbody;
 		internal Collider _collider;
 		internal Vector3 _relativeVelocity;
-		internal ContactPoint[] _contacts;
 
 		public Vector3 relativeVelocity { get { return _relativeVelocity; } }
-		public Rigidbody rigidbody { get { return _rigidbody; } }
-		public Collider collider { get { return _collider; } }
 		public Transform transform { get { return _rigidbody != null ? _rigidbody.transform : _collider.transform; } }
-		public GameObject gameObject { get { return _rigidbody != null ? _rigidbody.gameObject : _collider.gameObject; } }
-		public ContactPoint[] contacts { get { return _contacts; } }
 	}
 }

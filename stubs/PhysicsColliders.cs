@@ -79,19 +79,12 @@ namespace UnityEngine
 
 	public struct WheelFrictionCurve
 	{
-		public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness;
-	}
-
-	public struct JointSpring
-	{
-		public float spring, damper, targetPosition;
+		public float extremumValue, stiffness;
 	}
 
 	public struct WheelHit
 	{
 		public Collider collider;
-		public Vector3 point, normal, forwardDir, sidewaysDir;
-		public float force, forwardSlip, sidewaysSlip;
 	}
 
 	// A wheel: casts its suspension down from its position (along its -up) over suspensionDistance + radius.
@@ -103,18 +96,12 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 		public float suspensionDistance = 0.1f;
-		public JointSpring suspensionSpring = new JointSpring { spring = 5500f, damper = 1000f, targetPosition = 0.5f };
-		public float mass = 1f;
 		public float motorTorque, brakeTorque, steerAngle;
 		public WheelFrictionCurve forwardFriction = DefaultFriction();
 		public WheelFrictionCurve sidewaysFriction = DefaultFriction();
 
-		internal float _rpm;
 		internal bool _grounded;
 		internal WheelHit _hit;
-
-		public float rpm { get { return _rpm; } }
-		public bool isGrounded { get { return _grounded; } }
 
 		public bool GetGroundHit(out WheelHit hit)
 		{
@@ -124,7 +111,7 @@ namespace UnityEngine
 
 		static WheelFrictionCurve DefaultFriction()
 		{
-			return new WheelFrictionCurve { extremumSlip = 1f, extremumValue = 20000f, asymptoteSlip = 2f, asymptoteValue = 10000f, stiffness = 1f };
+			return new WheelFrictionCurve { extremumValue = 20000f, stiffness = 1f };
 		}
 	}
 }

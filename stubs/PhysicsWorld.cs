@@ -11,7 +11,6 @@ namespace UnityEngine
 	internal static class PhysicsWorld
 	{
 		internal static readonly bool[,] layerIgnored = new bool[32, 32];
-		static readonly HashSet<Pair> ignoredPairs = new HashSet<Pair>();
 		static HashSet<Pair> triggerPairs = new HashSet<Pair>();
 		static HashSet<Pair> collisionPairs = new HashSet<Pair>();
 
@@ -51,7 +50,7 @@ namespace UnityEngine
 			// a wheel's contact
 			public WheelCollider wheel;
 			public Vector3 fwd, side;
-			public float drive, brakeMax, muF, muS, accB, accF, accS, kF, kS, slipF;
+			public float drive, brakeMax, muF, muS, accB, accF, accS, kF, kS;
 		}
 
 		struct Pair : IEquatable<Pair>
@@ -216,13 +215,7 @@ namespace UnityEngine
 
 		static bool Collides(Collider x, Collider y)
 		{
-			return !layerIgnored[x.gameObject.layer & 31, y.gameObject.layer & 31] && !ignoredPairs.Contains(new Pair(x, y));
-		}
-
-		internal static void IgnorePair(Collider x, Collider y, bool ignore)
-		{
-			if (ignore) ignoredPairs.Add(new Pair(x, y));
-			else ignoredPairs.Remove(new Pair(x, y));
+			return !layerIgnored[x.gameObject.layer & 31, y.gameObject.layer & 31];
 		}
 
 		internal static Vector3 AutoCenterOfMass(Rigidbody rb)
@@ -257,11 +250,10 @@ namespace UnityEngine
 				{
 					Vector3 f = rb._force + (rb.useGravity ? Physics.gravity * rb.mass : Vector3.zero);
 					b.v += f * (b.invMass * dt) + rb._impulse * b.invMass;
-					b.w += InvI(b, rb._torque * dt + rb._angularImpulse);
 					b.v *= Mathf.Clamp01(1f - rb.drag * dt);
 					b.w *= Mathf.Clamp01(1f - rb.angularDrag * dt);
 				}
-				rb._force = rb._torque = rb._impulse = rb._angularImpulse = Vector3.zero;
+				rb._force = rb._impulse = Vector3.zero;
 				b.v0 = b.v;
 			}
 
@@ -297,16 +289,6 @@ namespace UnityEngine
 					if (c.wheel != null) SolveWheel(c, dt);
 					else Solve(c, dt);
 				}
-			}
-			foreach (Contact c in contacts)
-			{
-				if (c.wheel == null) continue;
-				WheelCollider wc = c.wheel;
-				Vector3 vel = RelVel(c);
-				float vf = Vector3.Dot(vel, c.fwd);
-				wc._rpm = vf / (2f * Mathf.PI * Math.Max(wc.radius, 0.01f)) * 60f;
-				wc._hit.force = c.accN / dt;
-				wc._hit.forwardSlip = c.slipF;
 			}
 
 			// move
@@ -406,7 +388,6 @@ namespace UnityEngine
 			wc._grounded = dist <= length;
 			if (!wc._grounded)
 			{
-				wc._rpm *= 0.98f;
 				return;
 			}
 			float rest = wc.radius + Math.Max(wc.suspensionDistance, 0f) * 0.5f;
@@ -422,8 +403,7 @@ namespace UnityEngine
 				muF = Grip(wc.forwardFriction), muS = Grip(wc.sidewaysFriction),
 			};
 			contacts.Add(c);
-			wc._hit = new WheelHit { collider = hitCol, point = c.p, normal = normal, forwardDir = fwd, sidewaysDir = side,
-				sidewaysSlip = Vector3.Dot(PointVel(b, c.p) - PointVel(other, c.p), side) };
+			wc._hit = new WheelHit { collider = hitCol };
 		}
 
 		// Grip of a friction curve: its stiffness, fading as extremumValue falls below 100 (none at 0).
@@ -496,7 +476,6 @@ namespace UnityEngine
 				float limit = c.muF * c.accN;
 				float want = c.drive + c.accB;
 				float total = Mathf.Clamp(want, -limit, limit);
-				c.slipF = limit > 0f ? (want - total) / limit : 0f;
 				ApplyPair(c, c.fwd * (total - c.accF));
 				c.accF = total;
 			}
@@ -723,8 +702,8 @@ namespace UnityEngine
 				Collider ca = p.x as Collider, cb = p.y as Collider;
 				Component x = (Component)ra ?? ca, y = (Component)rb ?? cb;
 				if (!Live(x) || !Live(y)) continue;
-				Collision toX = new Collision { _rigidbody = rb, _collider = cb ?? rb.GetComponentInChildren<Collider>(), _contacts = new ContactPoint[0] };
-				Collision toY = new Collision { _rigidbody = ra, _collider = ca ?? ra.GetComponentInChildren<Collider>(), _contacts = new ContactPoint[0] };
+				Collision toX = new Collision { _rigidbody = rb, _collider = cb ?? rb.GetComponentInChildren<Collider>() };
+				Collision toY = new Collision { _rigidbody = ra, _collider = ca ?? ra.GetComponentInChildren<Collider>() };
 				calls.Add(() => Send(x.gameObject, "OnCollisionExit", toX));
 				calls.Add(() => Send(y.gameObject, "OnCollisionExit", toY));
 			}
@@ -736,14 +715,8 @@ namespace UnityEngine
 		static Collision MakeCollision(List<Contact> list, bool forA, Vector3 rel)
 		{
 			Contact first = list[0];
-			ContactPoint[] points = new ContactPoint[list.Count];
-			for (int i = 0; i < list.Count; i++)
-			{
-				Contact c = list[i];
-				points[i] = new ContactPoint { _point = c.p, _normal = forA ? c.n : -c.n, _this = forA ? c.colA : c.colB, _other = forA ? c.colB : c.colA };
-			}
 			Body other = forA ? first.b : first.a;
-			return new Collision { _rigidbody = other != null ? other.rb : null, _collider = forA ? first.colB : first.colA, _relativeVelocity = rel, _contacts = points };
+			return new Collision { _rigidbody = other != null ? other.rb : null, _collider = forA ? first.colB : first.colA, _relativeVelocity = rel };
 		}
 
 		// To the trigger's (or collider's) object and to its rigidbody's object.
@@ -833,7 +806,7 @@ namespace UnityEngine
 				{
 					best = d;
 					found = true;
-					hit = new RaycastHit { _point = origin + dir * d, _normal = n, _distance = d, _collider = c };
+					hit = new RaycastHit { _distance = d, _collider = c };
 				}
 			}
 			return found;

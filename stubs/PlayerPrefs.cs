@@ -90,7 +90,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { EnsureLoaded(); values[key] = value; }
 		public static void SetFloat(string key, float value) { EnsureLoaded(); values[key] = value; }
-		public static void SetString(string key, string value) { EnsureLoaded(); values[key] = value ?? ""; }
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
@@ -104,31 +103,6 @@ namespace UnityEngine
 			EnsureLoaded();
 			object v;
 			return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
-		public static string GetString(string key, string defaultValue = "")
-		{
-			EnsureLoaded();
-			object v;
-			return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			EnsureLoaded();
-			return values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			EnsureLoaded();
-			values.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			EnsureLoaded();
-			values.Clear();
 		}
 	}
 }

@@ -16,15 +16,6 @@ namespace UnityEngine
 			set { isEnabled = value; }
 		}
 
-		public bool castShadows = true;
-		public bool receiveShadows = true;
-		public int sortingOrder;
-
-		public bool isVisible
-		{
-			get { return isEnabled && (object)go != null && go.activeInHierarchy; }
-		}
-
 		// The originals.
 		public Material[] sharedMaterials
 		{
@@ -32,20 +23,6 @@ namespace UnityEngine
 			set
 			{
 				shared = value == null ? new Material[0] : (Material[])value.Clone();
-				instances = null;
-			}
-		}
-
-		public Material sharedMaterial
-		{
-			get { return shared.Length > 0 ? shared[0] : null; }
-			set
-			{
-				if (shared.Length == 0)
-				{
-					shared = new Material[1];
-				}
-				shared[0] = value;
 				instances = null;
 			}
 		}
@@ -96,16 +73,9 @@ namespace UnityEngine
 	{
 	}
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-	}
-
 	public class LineRenderer : Renderer
 	{
 		readonly List<Vector3> points = new List<Vector3>();
-		public bool useWorldSpace = true;
-		public float startWidth = 1f, endWidth = 1f;
-		public Color startColor = Color.white, endColor = Color.white;
 
 		public int positionCount
 		{
@@ -129,29 +99,6 @@ namespace UnityEngine
 		{
 			points[index] = position;
 		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return points[index];
-		}
-
-		public void SetWidth(float start, float end)
-		{
-			startWidth = start;
-			endWidth = end;
-		}
-
-		public void SetColors(Color start, Color end)
-		{
-			startColor = start;
-			endColor = end;
-		}
-	}
-
-	public class TrailRenderer : Renderer
-	{
-		public float time = 5f;
-		public float startWidth = 1f, endWidth = 1f;
 	}
 
 	public class Shader : Object
@@ -176,8 +123,6 @@ namespace UnityEngine
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
 		public Shader shader;
 		public int renderQueue = -1;
@@ -193,11 +138,6 @@ namespace UnityEngine
 			CopyPropertiesFromMaterial(source);
 		}
 
-		public Material(string contents)
-		{
-			shader = Shader.Find("Diffuse");
-		}
-
 		public void CopyPropertiesFromMaterial(Material source)
 		{
 			shader = source.shader;
@@ -205,8 +145,6 @@ namespace UnityEngine
 			Copy(source.colors, colors);
 			Copy(source.floats, floats);
 			Copy(source.textures, textures);
-			Copy(source.offsets, offsets);
-			Copy(source.scales, scales);
 		}
 
 		static void Copy<T>(Dictionary<string, T> from, Dictionary<string, T> to)
@@ -218,41 +156,15 @@ namespace UnityEngine
 			}
 		}
 
-		public Color color
-		{
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
-		}
-
 		public Texture mainTexture
 		{
 			get { return GetTexture("_MainTex"); }
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureScale
-		{
-			get { return GetTextureScale("_MainTex"); }
-			set { SetTextureScale("_MainTex", value); }
-		}
-
-		public bool HasProperty(string propertyName)
-		{
-			return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || textures.ContainsKey(propertyName);
-		}
-
 		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public void SetInt(string propertyName, int value) { floats[propertyName] = value; }
 		public void SetTexture(string propertyName, Texture value) { textures[propertyName] = value; }
-		public void SetTextureOffset(string propertyName, Vector2 value) { offsets[propertyName] = value; }
-		public void SetTextureScale(string propertyName, Vector2 value) { scales[propertyName] = value; }
 
 		public Color GetColor(string propertyName)
 		{
@@ -260,51 +172,20 @@ namespace UnityEngine
 			return colors.TryGetValue(propertyName, out c) ? c : Color.white;
 		}
 
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			return floats.TryGetValue(propertyName, out f) ? f : 0f;
-		}
-
-		public int GetInt(string propertyName)
-		{
-			return (int)GetFloat(propertyName);
-		}
-
 		public Texture GetTexture(string propertyName)
 		{
 			Texture t;
 			return textures.TryGetValue(propertyName, out t) ? t : null;
 		}
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
-		}
-
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			return scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
-		}
 	}
 
 	public class Texture : Object
 	{
-		public int width;
-		public int height;
 	}
 
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-
-		public void Apply()
 		{
 		}
 	}
@@ -315,44 +196,11 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
-	}
-
-	public class Mesh : Object
-	{
-	}
-
-	public class MeshFilter : Component
-	{
-		public Mesh mesh;
-		public Mesh sharedMesh;
-	}
-
-	public enum LightType
-	{
-		Spot = 0,
-		Directional = 1,
-		Point = 2
-	}
-
-	public class Light : Behaviour
-	{
-		public LightType type = LightType.Point;
-		public Color color = Color.white;
-		public float intensity = 1f;
-		public float range = 10f;
-		public float spotAngle = 30f;
 	}
 
 	public static class QualitySettings
 	{
 		static int level = 2;
-		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		public static float shadowDistance = 40f;
-		public static int antiAliasing;
-		public static int vSyncCount = 1;
-		public static int pixelLightCount = 1;
-		public static float lodBias = 1f;
 
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
 		{
@@ -365,23 +213,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum FogMode
-	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3
-	}
-
 	public static class RenderSettings
 	{
 		public static bool fog;
-		public static Color fogColor = Color.gray;
-		public static float fogDensity = 0.01f;
-		public static float fogStartDistance;
-		public static float fogEndDistance = 300f;
-		public static FogMode fogMode = FogMode.ExponentialSquared;
-		public static Color ambientLight = Color.gray;
-		public static Material skybox;
 	}
 
 	public static class Gizmos
@@ -389,10 +223,6 @@ namespace UnityEngine
 		public static Color color = Color.white;
 
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Resources (UnityEngine): assets the start registers under their paths; unregistered paths give null.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,33 +23,9 @@ namespace UnityEngine
 			return assets.TryGetValue(path, out asset) && asset ? asset : null;
 		}
 
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object asset = Load(path);
-			return (object)asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-		}
-
 		public static T Load<T>(string path) where T : Object
 		{
 			return Load(path) as T;
-		}
-
-		public static Object[] LoadAll(string path)
-		{
-			List<Object> found = new List<Object>();
-			string prefix = path.Length == 0 ? "" : path.TrimEnd('/') + "/";
-			foreach (KeyValuePair<string, Object> pair in assets)
-			{
-				if (pair.Key.StartsWith(prefix) && pair.Value)
-				{
-					found.Add(pair.Value);
-				}
-			}
-			return found.ToArray();
-		}
-
-		public static void UnloadUnusedAssets()
-		{
 		}
 	}
 }

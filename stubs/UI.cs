@@ -5,28 +5,10 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	public class UnityEventBase
 	{
-	}
-
-	public class UnityEvent : UnityEventBase
-	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
-
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-
-		public void Invoke()
-		{
-			foreach (UnityAction call in listeners.ToArray())
-			{
-				call();
-			}
-		}
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
@@ -34,8 +16,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{
@@ -61,56 +41,21 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public Material material;
-		public bool raycastTarget = true;
 	}
 
 	public class MaskableGraphic : Graphic
 	{
 	}
 
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
-	}
-
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public int fontSize = 14;
-		public FontStyle fontStyle;
-		public bool supportRichText = true;
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type
-		{
-			Simple = 0,
-			Sliced = 1,
-			Tiled = 2,
-			Filled = 3
-		}
-
-		public enum FillMethod
-		{
-			Horizontal = 0,
-			Vertical = 1,
-			Radial90 = 2,
-			Radial180 = 3,
-			Radial360 = 4
-		}
-
 		public Sprite sprite;
-		public Sprite overrideSprite;
-		public Type type;
-		public FillMethod fillMethod = FillMethod.Radial360;
 		public bool fillClockwise = true;
-		public int fillOrigin;
-		public bool preserveAspect;
 		float fill = 1f;
 
 		public float fillAmount
@@ -120,35 +65,13 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture;
-	}
-
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
-
-		public Image image
-		{
-			get { return targetGraphic as Image; }
-			set { targetGraphic = value; }
-		}
-
-		public bool IsInteractable()
-		{
-			return interactable && enabled;
-		}
 	}
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent
-		{
-		}
-
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
 	public class Toggle : Selectable
@@ -158,8 +81,6 @@ namespace UnityEngine.UI
 		}
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
-		public Graphic graphic;
-		public ToggleGroup group;
 		bool on = true;
 
 		// Setting it to a new value calls onValueChanged, as in Unity.
@@ -176,11 +97,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(value);
 			}
 		}
-	}
-
-	public class ToggleGroup : UIBehaviour
-	{
-		public bool allowSwitchOff;
 	}
 
 	public class Slider : Selectable
@@ -214,12 +130,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, current); }
-			set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-		}
 	}
 
 	public class ScrollRect : UIBehaviour
@@ -228,10 +138,6 @@ namespace UnityEngine.UI
 		{
 		}
 
-		public Transform content;
-		public bool horizontal = true;
-		public bool vertical = true;
-		public Vector2 velocity;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 		Vector2 position = new Vector2(0, 1);
 
@@ -247,18 +153,6 @@ namespace UnityEngine.UI
 				position = value;
 				onValueChanged.Invoke(value);
 			}
-		}
-
-		public float horizontalNormalizedPosition
-		{
-			get { return position.x; }
-			set { normalizedPosition = new Vector2(value, position.y); }
-		}
-
-		public float verticalNormalizedPosition
-		{
-			get { return position.y; }
-			set { normalizedPosition = new Vector2(position.x, value); }
 		}
 	}
 }
