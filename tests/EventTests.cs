@@ -165,12 +165,27 @@ public class EventTests
 		rivalCar.health = 0.01f;
 		rivalCar.transform.position = player.transform.position + player.transform.forward * 8;
 		rivalCar.transform.rotation = player.transform.rotation;
+		rivalCar.rigidbody.velocity = Vector3.zero;
 		player.rigidbody.velocity = player.transform.forward * 15;
 		play.Run("seconds 2");
 		Assert.Equal(1, GameIstatistics.eliminateCount);
 		Assert.True(GameIstatistics.rivalHitCount >= 1);
 		Assert.True(play.Shows("text priceText: 1000"));
 		Assert.True(MissionControl.GameTaskList[MissionControl.getIndexOfGameTaskFromType(GameTaskTypes.INTERCEPTION)].isFinished);
+	}
+
+	[Fact]
+	public void InterceptorRivalGetsPastThePlayerStoppedInItsWay()
+	{
+		Play play = Game(2).Run("seconds 8");
+		Transform player = Car("Player").transform, rival = Car("rival").transform;
+		Assert.True(player.InverseTransformPoint(rival.position).z > 20);
+		// braked to a standstill right behind him: it backs up and goes round
+		rival.position = player.position - player.forward * 7;
+		rival.rotation = player.rotation;
+		rival.rigidbody.velocity = Vector3.zero;
+		play.Run("seconds 12");
+		Assert.True(player.InverseTransformPoint(rival.position).z > 20);
 	}
 
 	[Fact]

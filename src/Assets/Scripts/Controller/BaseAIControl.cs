@@ -165,8 +165,8 @@ public class BaseAIControl : MonoBehaviour {
         float speedFactor = (1f - speedRatio) * 0.5f;
         float rotationCoef = (rotationAngleCoef + speedFactor) * targetDir;
 
-        //add ray distance value
-        rotationCoef += hitAngle;
+        //add ray distance value: the AI's rays weigh a fifth of VehicleControl's (0.02/0.03 against 0.1/0.15)
+        rotationCoef += hitAngle * 5f;
         rotationCoef *= 20f;
 
         //less lock at speed
@@ -225,13 +225,13 @@ public class BaseAIControl : MonoBehaviour {
         }
     }
 
-    //held still while trying to drive: back up for a second and a half
+    //held still while trying to drive, or braked behind something that stays: back up for a second and a half
     private void checkStuck (float speed) {
         if(reverseTime > 0f){
             reverseTime -= Time.fixedDeltaTime;
             return;
         }
-        if(Mathf.Abs(speed) < 3f && canDrive && !isBrake)
+        if(Mathf.Abs(speed) < 3f && canDrive)
             stuckTime += Time.fixedDeltaTime;
         else
             stuckTime = 0f;
