@@ -140,9 +140,13 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 		}
 	}
 
-	//top speed (km/h) of each gear, the last one reaching topSpeed
 	void SetupGears () {
-		gearSpeeds = new float[numberOfGears];
+		gearSpeeds = gearSpeedsFor(topSpeed, numberOfGears);
+	}
+
+	//top speed (km/h) of each gear, each adding a quarter of what is left, the last one reaching topSpeed
+	public static float[] gearSpeedsFor (float topSpeed, int numberOfGears) {
+		float[] gearSpeeds = new float[numberOfGears];
 		float tempTopSpeed = topSpeed;
 		for(int i = 0; i < numberOfGears; i++){
 			if(i > 0)
@@ -154,6 +158,7 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 		float scale = topSpeed / gearSpeeds[numberOfGears-1];
 		for(int i = 0; i < numberOfGears; i++)
 			gearSpeeds[i] *= scale;
+		return gearSpeeds;
 	}
 
 	public void Update_Controller () {

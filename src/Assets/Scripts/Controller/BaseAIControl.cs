@@ -101,20 +101,10 @@ public class BaseAIControl : MonoBehaviour {
     }
 
     public void SetupGears () {
-        gearSpeeds = new float[numberOfGears];
+        //the gears of the player's car, the last one reaching maxSpeed
+        gearSpeeds = PlayerCarController.gearSpeedsFor(maxSpeed, numberOfGears);
         gearTorques = new float[numberOfGears];
-        float tempTopSpeed = maxSpeed;
         for(int i = 0; i < numberOfGears; i++){
-            if(i > 0)
-                gearSpeeds[i] = tempTopSpeed / 4f + gearSpeeds[i-1];
-            else
-                gearSpeeds[i] = tempTopSpeed / 4f;
-            tempTopSpeed -= tempTopSpeed / 4f;
-        }
-        //the last gear reaches maxSpeed
-        float scale = maxSpeed / gearSpeeds[numberOfGears-1];
-        for(int i = 0; i < numberOfGears; i++){
-            gearSpeeds[i] *= scale;
             //low gears pull harder
             gearTorques[i] = maxMotorTorque * (1f - 0.5f * i / (numberOfGears - 1));
         }
