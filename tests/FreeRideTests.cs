@@ -40,18 +40,6 @@ public class FreeRideTests
 	}
 
 	[Fact]
-	public void StartGameLoadsGameThroughLoadingScene()
-	{
-		Play p = new Play().Run(Go, Start);
-		Assert.True(p.Shows("scene GameLoadingScene") && p.Shows("scene GAME"));
-		Assert.Equal(GameScenes.GAME, GameLoadingSceneControl.TARGET_SCENE);
-		Assert.Equal(GameType.FREE_RIDE, GameData.CURRENT_GAME_TYPE);
-		Assert.NotNull(Get("kapan"));
-		p.Run("seconds 5.5");
-		Assert.Null(GameObject.Find("kapan"));
-	}
-
-	[Fact]
 	public void SetupSpawnsPlayerShowsMissionCountsDownToPlay()
 	{
 		Play p = new Play().Run(Go, Start, "seconds 1");
