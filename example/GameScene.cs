@@ -55,7 +55,7 @@ public static partial class Scenes
 		skidMarkPrefab.AddComponent<MeshRenderer>();
 
 		backCamPrefab = Engine.NewPrefab("backCamPrefab");
-		backCamPrefab.AddComponent<Camera>().enabled = false;
+		backCamPrefab.AddComponent<Camera>();
 
 		foreach (GameObject prefab in new[] { healthBarPrefab, rivalHealthBarPrefab, policeHealthBarPrefab, rivalCursorPrefab,
 			policeCursorPrefab, nearMissColliderPrefab, roadSmokeEffectPrefab, groundSmokeEffectPrefab, skidMarkPrefab, backCamPrefab })
@@ -72,8 +72,14 @@ public static partial class Scenes
 		heliPrefab = HeliPrefab();
 		rampaPrefab = Engine.NewPrefab("rampa");
 		rampaPrefab.layer = LayerMask.NameToLayer("rampa");
-		rampaPrefab.AddComponent<BoxCollider>().size = new Vector3(6, 1, 8);
 		rampaPrefab.AddComponent<MeshRenderer>();
+		// Placed 0.5 above the road, its local z along the marker (the way the traffic on the marker's right runs):
+		// an incline rising 15° over 10 m along z, its low end at road level, its high end 2.6 m up.
+		GameObject incline = Obj("incline", rampaPrefab.transform);
+		incline.layer = rampaPrefab.layer;
+		incline.transform.localPosition = new Vector3(0, 0.3f, 0);
+		incline.transform.localRotation = Quaternion.Euler(-15, 0, 0);
+		incline.AddComponent<BoxCollider>().size = new Vector3(6, 1, 10);
 
 		nodePrefab = Engine.NewPrefab("node");
 		nodePrefab.layer = LayerMask.NameToLayer("Ignore Raycast");
@@ -291,7 +297,9 @@ public static partial class Scenes
 		Fill(inGame);
 
 		Fill(cameraControl.gameoverPreparePanel.AddComponent<GameoverPreparePanelOperations>());
-		Fill(cameraControl.gameoverPanel.AddComponent<GamOverPanelControl>());
+		GamOverPanelControl gameover = cameraControl.gameoverPanel.AddComponent<GamOverPanelControl>();
+		gameover.kiipRewardPanel = InactivePanel("kiipRewardPanel", gameover.transform);
+		Fill(gameover);
 
 		PausePanelControl pause = cameraControl.pausePanel.AddComponent<PausePanelControl>();
 		pause.rootPanel = Panel("rootPanel", pause.transform);

@@ -24,6 +24,8 @@ public class GameStart
 			output("scene " + name);
 		};
 		Scenes.Register();
+		// The DISPATCHER scene's part: the saved game is loaded before the menu opens.
+		GameData.load();
 		Application.LoadLevel((int)GameScenes.MAINMENU);
 		Engine.Frame();
 		Report();

@@ -13,5 +13,7 @@ public static class Program
 		{
 			start.Run(line);
 		}
+		// The end of the script: the player leaves the app.
+		start.Run("pause");
 	}
 }

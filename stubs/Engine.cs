@@ -94,6 +94,10 @@ namespace UnityEngine
 					Messages.TryCall(mb, "OnApplicationPause", paused, true, out result);
 				}
 			}
+			if (paused)
+			{
+				PlayerPrefs.Save();  // as Unity on Android writes them when the app goes to the background
+			}
 		}
 
 		public static void Frames(int n)

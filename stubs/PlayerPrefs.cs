@@ -1,4 +1,5 @@
-// Stand-in for Unity's PlayerPrefs (UnityEngine): kept in memory at once, written to a file (PlayerPrefs.path) on Save.
+// Stand-in for Unity's PlayerPrefs (UnityEngine): kept in memory at once, written to a file (PlayerPrefs.path) on Save, on
+// Application.Quit and when the app goes to the background.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

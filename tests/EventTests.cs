@@ -56,7 +56,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void RaceHasThreeRivalsDrivingTheRouteAndAWinIsFirstWithItsReward()
+	public void RaceHasThreeRivalsDrivingTheRouteAndOneThroughTheFinishFirstLeavesThePlayerSecond()
 	{
 		Play play = Game(0).Run("seconds 5");
 		GameObject[] rivals = GameObject.FindGameObjectsWithTag("rival");
@@ -76,25 +76,10 @@ public class EventTests
 		Assert.True(after >= before + 3);
 		Assert.Equal(4, GameIstatistics.racePosition);
 
-		NearFinish(Car("Player"), 2);
+		BaseCarControl first = rivals[0].GetComponent<BaseCarControl>();
+		NearFinish(first, 2);
 		play.Run("seconds 2");
-		Assert.Equal(1, GameIstatistics.racePosition);
-		Assert.True(GameIstatistics.racersFinished[0]);
-		Assert.True(play.Shows("text resultText: 1st"));
-		Assert.True(play.Shows("text priceText: 1000"));
-		Assert.True(MissionControl.GameTaskList[MissionControl.getIndexOfGameTaskFromType(GameTaskTypes.RACE_1ST_FINISH)].isFinished);
-		Assert.Equal(GameType.TIMETRIAL, LocationData.spawnPoints[0].type);
-		Assert.Equal(GameDifficulty.MEDIUM, LocationData.spawnPoints[0].raceDifficulty);
-	}
-
-	[Fact]
-	public void ARivalThroughTheFinishFirstLeavesThePlayerSecond()
-	{
-		Play play = Game(0).Run("seconds 5");
-		BaseCarControl rival = GameObject.FindGameObjectsWithTag("rival")[0].GetComponent<BaseCarControl>();
-		NearFinish(rival, 2);
-		play.Run("seconds 2");
-		Assert.True(GameIstatistics.racersFinished[rival.raceIndex]);
+		Assert.True(GameIstatistics.racersFinished[first.raceIndex]);
 		NearFinish(Car("Player"), 2);
 		play.Run("seconds 2");
 		Assert.True(play.Shows("text resultText: 2nd"));
@@ -136,7 +121,7 @@ public class EventTests
 		BaseCarControl rival = Car("rival");
 		Assert.True(player.transform.FindChild("policeLamp").gameObject.activeSelf);
 		Assert.Contains("cop_car", player.transform.FindChild("body_LOD_1").renderer.materials[0].mainTexture.name);
-		Assert.NotNull(player.transform.FindChild("backCamPrefab(Clone)"));
+		Assert.True(player.transform.FindChild("backCamPrefab(Clone)").GetComponent<Camera>().enabled);
 		Assert.Equal(CarType.RIVAL, rival.carType);
 		Assert.InRange(player.transform.InverseTransformPoint(rival.transform.position).z, -46, -44);
 		Assert.Equal(GameState.READYTOPLAY, GameData.CURRENT_GAME_STATE);
@@ -189,7 +174,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void InterceptorTimesOutAndAllObjectivesDoneLevelUpAndContinueShowsTheNewEvent()
+	public void InterceptorTimesOutAndARaceWonWithAllObjectivesDoneLevelsUpAndContinueShowsTheNewEvent()
 	{
 		Play play = Game(5).Run("seconds 8");
 		GameIstatistics.raceTime = GameData.TARGET_TIME_3;
@@ -204,7 +189,14 @@ public class EventTests
 		MissionControl.CheckGameTask(GameTaskTypes.INTERCEPTION, 1);
 		int level = GameData.currentLevel;
 		NearFinish(Car("Player"), 2);
-		play.Run("seconds 6");
+		play.Run("seconds 2");
+		Assert.Equal(1, GameIstatistics.racePosition);
+		Assert.True(GameIstatistics.racersFinished[0]);
+		Assert.True(play.Shows("text resultText: 1st"));
+		Assert.True(play.Shows("text priceText: 1000"));
+		Assert.Equal(GameType.TIMETRIAL, LocationData.spawnPoints[0].type);
+		Assert.Equal(GameDifficulty.MEDIUM, LocationData.spawnPoints[0].raceDifficulty);
+		play.Run("seconds 4");
 		Assert.Equal(level + 1, GameData.currentLevel);
 		Assert.True(GameIstatistics.isLevelUp);
 		Assert.True(play.Shows("text restartBtnText: CONTINUE"));

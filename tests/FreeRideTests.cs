@@ -40,7 +40,7 @@ public class FreeRideTests
 	}
 
 	[Fact]
-	public void SetupSpawnsPlayerShowsMissionCountsDownToPlay()
+	public void SetupSpawnsPlayerShowsMissionCountsDownToPlayAndHelpStopsTheFirstGameOnce()
 	{
 		Play p = new Play().Run(Go, Start, "seconds 1");
 		Assert.Equal(GameState.PREPARETOPLAY, GameData.CURRENT_GAME_STATE);
@@ -53,6 +53,13 @@ public class FreeRideTests
 		p.Run("seconds 1.2");
 		Assert.Equal(GameState.PLAY, GameData.CURRENT_GAME_STATE);
 		Assert.True(Cam.inGamePanel.activeSelf && !Cam.gameReadyPanel.activeSelf);
+		p.Run("seconds 1.3");
+		GameObject help = Cam.inGamePanel.GetComponent<InGamePanelOperations>().helpPanel;
+		Assert.True(help.activeSelf && Time.timeScale == 0);
+		p.Run(Help);
+		Assert.True(!help.activeSelf && Time.timeScale == 1 && Time.fixedDeltaTime == 0.025f);
+		p.Run("click inGamePanel InGamePanelOperations.pauseGame", Pause + "RestartGame", "seconds 0.5", Ready, "seconds 3");
+		Assert.True(!help.activeSelf && Time.timeScale == 1);
 	}
 
 	[Fact]
@@ -130,10 +137,9 @@ public class FreeRideTests
 	{
 		Play p = Ride(new Play(), true, "key UpArrow down", "seconds 4");
 		Transform car = Car.transform;
-		GameObject ramp = new GameObject("ramp");
-		ramp.transform.position = car.position + car.forward * 40;
-		ramp.transform.rotation = car.rotation * Quaternion.Euler(-15, 0, 0);
-		ramp.AddComponent<BoxCollider>().size = new Vector3(8, 1, 10);
+		// the scene's ramp, as VehicleManager places it on a marker 1.5 below (the road's markers at y = 2)
+		Object.Instantiate(Traffic.GetComponent<VehicleManager>().rampaPrefab, new Vector3(car.position.x, 0.5f, car.position.z) + car.forward * 40,
+			Quaternion.Euler(0, car.eulerAngles.y, 0));
 		p.Run("seconds 2.5");
 		Assert.True(PlayerCarController.isFlying);
 		p.Run("key UpArrow up", "seconds 1.5");
@@ -202,6 +208,7 @@ public class FreeRideTests
 		Assert.True(GameData.getCredit() == earned && GameData.BEST_SCORE_FREE == earned);
 		Assert.True(panel.bestScorePanel.activeSelf && panel.supriseBox.activeSelf);
 		Assert.Equal("RESTART", panel.restartBtnText.text);
+		Assert.False(panel.kiipRewardPanel.activeSelf);
 		p.Run(Over + "showKiip");
 		Assert.True(p.Shows("call Android.saveMoment(bestscoremoment)") && panel.kiipRewardPanel.activeSelf);
 		Assert.Equal(earned + 1000, GameData.getCredit());
@@ -229,24 +236,12 @@ public class FreeRideTests
 		Assert.Equal(GameState.PAUSE, GameData.CURRENT_GAME_STATE);
 		p.Run("key Escape down", "key Escape up", "pause");
 		Assert.Equal(GameState.PAUSE, GameData.CURRENT_GAME_STATE);
+		Assert.False(p.Shows("call Android.setImmersiveMode()"));
 		p.Run("resume");
 		Assert.True(p.Shows("call Android.setImmersiveMode()"));
 		GameObject old = Car.gameObject;
 		p.Run(Pause + "RestartGame", "seconds 0.5");
 		Assert.True(GameData.CURRENT_GAME_STATE == GameState.PREPARETOPLAY && old == null && Car != null && Time.timeScale == 1);
-	}
-
-	[Fact]
-	public void HelpPanelStopsFirstGameOnce()
-	{
-		Play p = new Play().Run(Go, Start, "seconds 1",
-			Ready, "seconds 2.5");
-		GameObject help = Cam.inGamePanel.GetComponent<InGamePanelOperations>().helpPanel;
-		Assert.True(help.activeSelf && Time.timeScale == 0);
-		p.Run(Help);
-		Assert.True(!help.activeSelf && Time.timeScale == 1 && Time.fixedDeltaTime == 0.025f);
-		p.Run("click inGamePanel InGamePanelOperations.pauseGame", Pause + "RestartGame", "seconds 0.5", Ready, "seconds 3");
-		Assert.True(!help.activeSelf && Time.timeScale == 1);
 	}
 
 	[Fact]

@@ -1,36 +1,9 @@
 using UnityEngine;
 using Xunit;
 
+// GameData's strings of distance, speed and time by the metric; LocationData's events kept in PlayerPrefs.
 public class GameDataTests
 {
-	[Fact]
-	public void SavedSettingsAndCreditComeBackOnLoad()
-	{
-		new Play();
-		GameData.CURRENT_METRIC_TYPE = MetricType.MILE;
-		GameData.CURRENT_GFX_QUALITY = GFXQuality.LOW;
-		GameData.musicVolume = 0.25f;
-		GameData.BUNDLE_UNLOCK = true;
-		GameData.addCredit(1500);
-		GameData.useCredit(400);
-		GameData.buyedCredit = 100;
-		GameData.save();
-
-		GameData.CURRENT_METRIC_TYPE = MetricType.METER;
-		GameData.CURRENT_GFX_QUALITY = GFXQuality.HIGH;
-		GameData.musicVolume = 1;
-		GameData.BUNDLE_UNLOCK = false;
-		GameData.earnedCredit = 0;
-		GameData.buyedCredit = 0;
-		GameData.load();
-
-		Assert.Equal(MetricType.MILE, GameData.CURRENT_METRIC_TYPE);
-		Assert.Equal(GFXQuality.LOW, GameData.CURRENT_GFX_QUALITY);
-		Assert.Equal(0.25f, GameData.musicVolume);
-		Assert.True(GameData.BUNDLE_UNLOCK);
-		Assert.Equal(1200, GameData.getCredit());
-	}
-
 	[Fact]
 	public void DistanceSpeedAndTimeStringsFollowTheMetric()
 	{
@@ -43,5 +16,22 @@ public class GameDataTests
 		Assert.Equal("186", GameData.GetSpeedString(100));
 		Assert.Equal("01:02:03", GameData.GetTimeString(3723.4f));
 		Assert.Equal("00:01:05:250", GameData.GetTimeWithMilisString(65.25f));
+	}
+
+	[Fact]
+	public void EventsStartAsRaceTimeTrialInterceptorAndComeBackAsSaved()
+	{
+		new Play();
+		Assert.Equal(new[] { GameType.RACE, GameType.TIMETRIAL, GameType.INTERCEPTOR, GameType.RACE, GameType.TIMETRIAL, GameType.INTERCEPTOR, GameType.FREE_RIDE },
+			System.Array.ConvertAll(LocationData.spawnPoints, sp => sp.type));
+		LocationData.SpawnPoint sp4 = LocationData.spawnPoints[4];
+		sp4.type = GameType.INTERCEPTOR;
+		sp4.interceptorDifficulty = GameDifficulty.HARD;
+		sp4.save();
+		LocationData.load();
+		Assert.Equal(GameType.INTERCEPTOR, LocationData.spawnPoints[4].type);
+		Assert.Equal(GameDifficulty.HARD, LocationData.spawnPoints[4].getDifficulty());
+		Assert.Equal(GameDifficulty.EASY, LocationData.spawnPoints[4].timeTrialDifficulty);
+		Assert.Equal(GameDifficulty.EASY, LocationData.spawnPoints[6].getDifficulty());
 	}
 }

@@ -119,13 +119,16 @@ public class MenuTests
 		}
 		Assert.Equal(500, GameData.getCredit());
 		Assert.Equal(5, PlayerPrefs.GetInt("car1Upgrade3", 0));
-		Assert.True(p.Shows("text brakePriceText: 1000") && p.Shows("text brakeUpdText: x50"));
+		Assert.True(p.Shows("text brakePriceText: 1000") && p.Shows("text brakeUpdText: x1") && p.Shows("text brakeUpdText: x5"));
+		Assert.True(ops.brakeSlider.value > GameObject.FindGameObjectWithTag("Player").GetComponent<BaseCarControl>().brake + 0.1f);
 		Assert.False(ops.brakeButton.interactable);
 		Assert.False(ops.brakePriceObj.activeSelf);
 		Assert.False(Shown("storePanel"));
 		p.Run(Cars + "inchUpgradeItem 0");
 		Assert.True(Shown("storePanel"));
 		Assert.Equal(500, GameData.getCredit());
+		p.Run(Cars + "changeCar 1");
+		Assert.True(ops.brakeUpdText.text == "x0" && ops.brakeButton.interactable);
 	}
 
 	[Fact]
@@ -196,6 +199,7 @@ public class MenuTests
 		MissionDialogControl dialog = Get<MissionDialogControl>("missionDialog");
 		Assert.True(Shown("missionDialog"));
 		Assert.Equal("Current Objectives For Level 1", dialog.titleText.text);
+		Assert.Equal((int)GameTaskTypes.TIMETRIAL, PlayerPrefs.GetInt("GameTask1_type", 0));
 		Assert.Equal("MAKE BEST TIME IN 1 TIME TRIAL", dialog.text2.text);
 		Assert.False(dialog.toggle1.isOn);
 		Assert.True(dialog.toggle2.isOn);
@@ -256,13 +260,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void CreditAndSettingsSurviveQuitAndRestart()
+	public void LikeLevelCreditAndSettingsSurviveLeavingTheAppAndRestart()
 	{
-		Play p = new Play().Run(ToSettings, Settings + "load", Settings + "changeMeter 1", "key Escape down", "key Escape up");
-		GameData.addCredit(2000);
-		p.Run("click MainCamera MenuManager.quitApplication");
-		new GameStart(line => { });
-		Assert.Equal(2000, GameData.getCredit());
+		Play p = new Play().Run(ToSettings, Settings + "load", Settings + "changeMeter 1", "key Escape down", "key Escape up",
+			"click MainCamera MenuManager.likeFacebook", "pause", "resume");
+		GameData.incLevel();
+		p.Run("pause");
+		System.Collections.Generic.List<string> again = new System.Collections.Generic.List<string>();
+		new GameStart(again.Add);
+		Assert.Equal(1000, GameData.getCredit());
 		Assert.Equal(MetricType.MILE, GameData.CURRENT_METRIC_TYPE);
+		Assert.False(Get<MenuManager>("MainCamera").fbLikeButton.activeSelf);
+		Assert.Contains("text titleText: Current Objectives For Level 2", again);
 	}
 }

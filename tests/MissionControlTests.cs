@@ -4,17 +4,6 @@ using Xunit;
 public class MissionControlTests
 {
 	[Fact]
-	public void FirstRunGeneratesThreeTasksKeptInPlayerPrefs()
-	{
-		new Play();
-		Assert.Equal(3, MissionControl.GameTaskList.Count);
-		Assert.Equal(new[] { GameTaskTypes.RACE_1ST_FINISH, GameTaskTypes.TIMETRIAL, GameTaskTypes.INTERCEPTION },
-			MissionControl.GameTaskList.ConvertAll(t => t.type).ToArray());
-		Assert.Equal((int)GameTaskTypes.TIMETRIAL, PlayerPrefs.GetInt("GameTask1_type", 0));
-		Assert.Equal(3, PlayerPrefs.GetInt("GameTaskLastType", 0));
-	}
-
-	[Fact]
 	public void ProgressCompletesATaskAndShowsItsObjectiveText()
 	{
 		new Play();

@@ -41,7 +41,7 @@ public class MultiPlayerTests
 	}
 
 	[Fact]
-	public void QuickMatchWaitsForTheOtherThenTheCreatorChoosesARace()
+	public void QuickMatchWaitsForTheOtherThenTheCreatorsRacePlacesBothCarsAndItsCountdownWaitsForTheOther()
 	{
 		Play p = new Play().Run(ToPanel);
 		Assert.True(Active("multiStartPanel"));
@@ -50,9 +50,19 @@ public class MultiPlayerTests
 		Assert.True(Active("multiProccessPanel") && TextOf("proccessText1") == "Waitting For Other Player...");
 		p.Run("peer JOIN Bob", "frames 1");
 		Assert.True(MultiPlayerHelper.isRoomCreator && Active("multiSelectionPanel"));
-		p.Run(Panel + "selection 0");
+		p.Run("seconds 1", Panel + "selection 0");
 		Assert.True(p.Shows(Sent + "SELECTIONS:" + GameData.CURRENT_CAR_INDEX + ":0:" + GameData.SPAWN_INDEX + ":0)"));
 		Assert.True(p.Shows("scene GAME") && GameData.CURRENT_GAME_MODE == GameMode.MULTI);
+		p.Run("seconds 2");
+		Transform me = GameObject.FindGameObjectWithTag("Player").transform;
+		Assert.True(Vector3.Distance(Other().transform.position, me.position + me.right * 5) < 1);
+		Assert.True(p.Shows(Sent + "STATE:2)"));
+		p.Run("seconds 5");
+		Assert.Equal(GameState.READYTOPLAY, GameData.CURRENT_GAME_STATE);
+		p.Run("peer STATE:2", "seconds 3");
+		Assert.Equal(GameState.READYTOPLAY, GameData.CURRENT_GAME_STATE);
+		p.Run("seconds 1.5");
+		Assert.Equal(GameState.PLAY, GameData.CURRENT_GAME_STATE);
 	}
 
 	[Fact]
@@ -113,21 +123,6 @@ public class MultiPlayerTests
 	}
 
 	[Fact]
-	public void BothCarsArePlacedAndTheCountdownWaitsForTheOther()
-	{
-		Play p = new Play().Run(ToPanel).Run(Panel + "startQuickMatch", "peer JOIN Bob", "seconds 1", Panel + "selection 0", "seconds 2");
-		Transform me = GameObject.FindGameObjectWithTag("Player").transform;
-		Assert.True(Vector3.Distance(Other().transform.position, me.position + me.right * 5) < 1);
-		Assert.True(p.Shows(Sent + "STATE:2)"));
-		p.Run("seconds 5");
-		Assert.Equal(GameState.READYTOPLAY, GameData.CURRENT_GAME_STATE);
-		p.Run("peer STATE:2", "seconds 3");
-		Assert.Equal(GameState.READYTOPLAY, GameData.CURRENT_GAME_STATE);
-		p.Run("seconds 1.5");
-		Assert.Equal(GameState.PLAY, GameData.CURRENT_GAME_STATE);
-	}
-
-	[Fact]
 	public void TheOtherCarFollowsPositionsThroughTimeSync()
 	{
 		Play p = Host(Panel + "selection 0").Run("peer TIME_REQUEST:0");
@@ -141,7 +136,7 @@ public class MultiPlayerTests
 	}
 
 	[Fact]
-	public void WhenTheOtherEndsFirstYouLose()
+	public void WhenTheOtherEndsFirstYouLoseThenGameOverOffersReMatchAndLeaveMatch()
 	{
 		Play p = Host(Panel + "selection 0");
 		Vector3 finish = RouteManager.finishLinePosition;
@@ -150,6 +145,14 @@ public class MultiPlayerTests
 		Assert.Equal(GameState.GAMOVERPREPARE, GameData.CURRENT_GAME_STATE);
 		Assert.Equal("YOU LOSE", TextOf("winnerText"));
 		Assert.False(p.Shows(Sent + "STATE:0)"));
+		p.Run("seconds 5");
+		Assert.Equal("RE-MATCH", TextOf("restartBtnText"));
+		Assert.Equal("LEAVE MATCH", TextOf("mainMenuBtnText"));
+		p.Out.Clear();
+		p.Run("click gameoverPanel GamOverPanelControl.restartGame", "frames 2");
+		Assert.True(p.Shows(Sent + "STATE:2)") && GameData.CURRENT_GAME_STATE == GameState.READYTOPLAY);
+		p.Run("peer STATE:2", "seconds 4.5", "peer STATE:0", "seconds 5", "click gameoverPanel GamOverPanelControl.gotoMainMenu");
+		Assert.True(p.Shows("call GPGMultiplayer.leaveRoom()") && p.Shows("scene MAINMENU"));
 	}
 
 	[Fact]
@@ -181,18 +184,5 @@ public class MultiPlayerTests
 		p.Run("seconds 2.5");
 		Assert.True(p.Shows("call GPGMultiplayer.leaveRoom()") && p.Shows("scene MAINMENU"));
 		Assert.Equal(GameState.SELECTCAR, GameData.CURRENT_GAME_STATE);
-	}
-
-	[Fact]
-	public void GameOverOffersReMatchAndLeaveMatch()
-	{
-		Play p = Host(Panel + "selection 0").Run("peer STATE:0", "seconds 5");
-		Assert.Equal("RE-MATCH", TextOf("restartBtnText"));
-		Assert.Equal("LEAVE MATCH", TextOf("mainMenuBtnText"));
-		p.Out.Clear();
-		p.Run("click gameoverPanel GamOverPanelControl.restartGame", "frames 2");
-		Assert.True(p.Shows(Sent + "STATE:2)") && GameData.CURRENT_GAME_STATE == GameState.READYTOPLAY);
-		p.Run("peer STATE:2", "seconds 4.5", "peer STATE:0", "seconds 5", "click gameoverPanel GamOverPanelControl.gotoMainMenu");
-		Assert.True(p.Shows("call GPGMultiplayer.leaveRoom()") && p.Shows("scene MAINMENU"));
 	}
 }

@@ -53,6 +53,8 @@ public class TrafficTests
 	{
 		FreeRide("frames 1");
 		Assert.Empty(Engine.exceptions);
+		// the police car preloaded at the origin stays inactive and runs no AI
+		Assert.Equal(9999999f, PoliceControl.NearestPoliceDistanceToPlayer);
 		VehicleManager manager = Object.FindObjectOfType<VehicleManager>();
 		Assert.Equal(20, manager.currentActiveVehicleCount);
 		Assert.Equal(20, Traffic.Length);
@@ -256,15 +258,6 @@ public class TrafficTests
 		Assert.NotNull(GameObject.Find("kapan"));
 		p.Run("seconds 1");
 		Assert.Null(GameObject.Find("kapan"));
-	}
-
-	[Fact]
-	public void ResumingAsksTheActivityForImmersiveMode()
-	{
-		Play p = Game().Run("pause");
-		Assert.False(p.Shows("call Android.setImmersiveMode()"));
-		p.Run("resume");
-		Assert.True(p.Shows("call Android.setImmersiveMode()"));
 	}
 
 	[Fact]

@@ -1,29 +1,31 @@
 using UnityEngine;
 
-// The upgrades of a car (levels 0..maxItemVal of 8 items, in SelectCarMenuOperations' order) and the stats they
-// give: the car's base stats (BaseCarControl.topSpeed, acceleration, brake, strength, steering; 0..1) raised by
-// the upgrades as the upgrade texts say. Levels are kept in PlayerPrefs per carId.
+// The upgrades of a car (levels 0..maxItemVal of 8 items, in SelectCarMenuOperations' order, 0.1 a level: the
+// upgrade texts show x1..x5) and the stats they give: the car's base stats (BaseCarControl.topSpeed, acceleration,
+// brake, strength, steering; 0..1) raised by the upgrades as the upgrade texts say. The number of levels bought
+// is kept in PlayerPrefs per carId.
 public class CarFeaturesControl
 {
 	public const int ENGINE = 0, NITRO = 1, TURBO = 2, DISK_CALIPER = 3, WHEEL_TIRE = 4, SUSPENSION = 5, COMPOSITE = 6, SHIELD = 7;
 
-	// stat gained (or lost) by one level of an item
-	const float LEVEL_GAIN = 0.03f;
-	const float LEVEL_LOSS = 0.01f;
+	// one level of an item, and the stat it gains (or loses)
+	const float LEVEL = 0.1f;
+	const float LEVEL_GAIN = 0.03f / LEVEL;
+	const float LEVEL_LOSS = 0.01f / LEVEL;
 
 	// price of the first level of each item, in item order; each next level costs one more such step
 	static readonly int[] basePrices = { 1000, 600, 800, 500, 600, 500, 700, 800 };
 
-	public int maxItemVal = 5;
+	public float maxItemVal = 0.5f;
 
-	public int engine;
-	public int nitro;
-	public int turbo;
-	public int diskCaliper;
-	public int wheelTire;
-	public int suspension;
-	public int composite;
-	public int shield;
+	public float engine;
+	public float nitro;
+	public float turbo;
+	public float diskCaliper;
+	public float wheelTire;
+	public float suspension;
+	public float composite;
+	public float shield;
 
 	BaseCarControl car;
 
@@ -43,7 +45,8 @@ public class CarFeaturesControl
 	// one level more of item itemIndex (0 engine .. 7 shield), saved at once
 	public void inchUpgradeItem(int itemIndex)
 	{
-		int level = Mathf.Min(getLevel(itemIndex) + 1, maxItemVal);
+		int count = Mathf.Min(levelCount(getLevel(itemIndex)) + 1, levelCount(maxItemVal));
+		float level = count * LEVEL;
 		switch (itemIndex)
 		{
 			case ENGINE: engine = level; break;
@@ -56,7 +59,7 @@ public class CarFeaturesControl
 			case SHIELD: shield = level; break;
 			default: return;
 		}
-		PlayerPrefs.SetInt(key(itemIndex), level);
+		PlayerPrefs.SetInt(key(itemIndex), count);
 		PlayerPrefs.Save();
 	}
 
@@ -105,7 +108,7 @@ public class CarFeaturesControl
 		return Mathf.Clamp01(0.2f + 0.8f * nitro / maxItemVal);
 	}
 
-	int getLevel(int itemIndex)
+	float getLevel(int itemIndex)
 	{
 		switch (itemIndex)
 		{
@@ -124,12 +127,17 @@ public class CarFeaturesControl
 	// the next level's price (the car's upgrade multiplier applies)
 	int getPrice(int itemIndex)
 	{
-		return basePrices[itemIndex] * (getLevel(itemIndex) + 1) * Mathf.Max(1, car.upgrageMultiplier);
+		return basePrices[itemIndex] * (levelCount(getLevel(itemIndex)) + 1) * Mathf.Max(1, car.upgrageMultiplier);
 	}
 
-	int load(int itemIndex)
+	float load(int itemIndex)
 	{
-		return Mathf.Clamp(PlayerPrefs.GetInt(key(itemIndex), 0), 0, maxItemVal);
+		return Mathf.Clamp(PlayerPrefs.GetInt(key(itemIndex), 0), 0, levelCount(maxItemVal)) * LEVEL;
+	}
+
+	static int levelCount(float level)
+	{
+		return Mathf.RoundToInt(level / LEVEL);
 	}
 
 	string key(int itemIndex)

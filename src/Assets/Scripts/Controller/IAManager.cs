@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // On "IAManagerObj": the rivals and police cars add themselves to iaObjects; each frame the manager
-// runs AIUpdate (their rays and targets) of half of them in turn, at least one, as VehicleManager does
-// for the traffic, and drops those that are destroyed.
+// runs AIUpdate (their rays and targets) of half of them in turn, at least one, skipping inactive ones as
+// VehicleManager does for the traffic, and drops those that are destroyed.
 public class IAManager : MonoBehaviour {
 
     public List<IAIControl> iaObjects = new List<IAIControl>();
@@ -28,6 +28,11 @@ public class IAManager : MonoBehaviour {
             visited++;
             if(ai == null || aiObject == null || ai.isDestroyed()){
                 iaObjects.RemoveAt(updateIndex);
+                continue;
+            }
+
+            if(!((Component)aiObject).gameObject.activeSelf){
+                updateIndex++;
                 continue;
             }
 
