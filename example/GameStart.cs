@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The start: does the Unity player's part. It builds the scenes, loads MAINMENU, runs frames and
+// The start: does the Unity player's part. It builds the scenes, loads the saved game and MAINMENU, runs frames and
 // carries out the command script, printing what changed on screen after each command.
 public class GameStart
 {
