@@ -74,12 +74,13 @@ public static partial class Scenes
 		rampaPrefab.layer = LayerMask.NameToLayer("rampa");
 		rampaPrefab.AddComponent<MeshRenderer>();
 		// Placed 0.5 above the road, its local z along the marker (the way the traffic on the marker's right runs):
-		// an incline rising 15° over 10 m along z, its low end at road level, its high end 2.6 m up.
+		// an incline rising 7° over 21.3 m along z, its low end at road level, its high end 2.6 m up; 3 m wide, it lies
+		// between the traffic lanes 4 m and 10 m from the road's centre line (VehicleManager puts it at 7 m).
 		GameObject incline = Obj("incline", rampaPrefab.transform);
 		incline.layer = rampaPrefab.layer;
 		incline.transform.localPosition = new Vector3(0, 0.3f, 0);
-		incline.transform.localRotation = Quaternion.Euler(-15, 0, 0);
-		incline.AddComponent<BoxCollider>().size = new Vector3(6, 1, 10);
+		incline.transform.localRotation = Quaternion.Euler(-7, 0, 0);
+		incline.AddComponent<BoxCollider>().size = new Vector3(3, 1, 21.3f);
 
 		nodePrefab = Engine.NewPrefab("node");
 		nodePrefab.layer = LayerMask.NameToLayer("Ignore Raycast");

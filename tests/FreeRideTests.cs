@@ -140,8 +140,10 @@ public class FreeRideTests
 		// the scene's ramp, as VehicleManager places it on a marker 1.5 below (the road's markers at y = 2)
 		Object.Instantiate(Traffic.GetComponent<VehicleManager>().rampaPrefab, new Vector3(car.position.x, 0.5f, car.position.z) + car.forward * 40,
 			Quaternion.Euler(0, car.eulerAngles.y, 0));
+		float health = Car.health;
 		p.Run("seconds 2.5");
 		Assert.True(PlayerCarController.isFlying);
+		Assert.Equal(health, Car.health);
 		p.Run("key UpArrow up", "seconds 1.5");
 		Assert.Equal(1, GameIstatistics.jumpCount);
 		Assert.True(p.Shows("text eventText: JUMP : 1"));
@@ -152,6 +154,7 @@ public class FreeRideTests
 		p.Run("seconds 3");
 		Assert.Equal(1, flips);
 		Assert.True(car.up.y > 0.9f);
+		Assert.Equal(1, GameIstatistics.jumpCount);
 	}
 
 	[Fact]

@@ -68,6 +68,8 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 	bool onDirtyGround = false;
 	float forwardSpeed = 0;
 	float airTime = 0;
+	//on its side or roof during this flight: not a jump, nor is the drop when checkFlipped sets it back
+	bool rolledOver = false;
 	float flipTimer = 0;
 	int roadMarkerMask = 0;
 
@@ -301,13 +303,15 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 		isFlying = wheels.Length > 0 && !canDrive && !canSteer;
 		if(isFlying){
 			airTime += dt;
+			if(trans.up.y < 0.3f) rolledOver = true;
 		} else {
-			if(wasFlying && airTime >= jumpMinAirTime && GameData.CURRENT_GAME_STATE == GameState.PLAY){
+			if(wasFlying && !rolledOver && airTime >= jumpMinAirTime && GameData.CURRENT_GAME_STATE == GameState.PLAY){
 				GameIstatistics.jumpCount++;
 				GameIstatistics.eventDescQueue.Enqueue(new GameIstatistics.EventInfoData(EventType.EVENT, "JUMP : " + GameIstatistics.jumpCount));
 				nitroFuelVal = Mathf.Min(maxNitroFuel, nitroFuelVal + nitroBonus);
 			}
 			airTime = 0;
+			rolledOver = false;
 		}
 
 		float speedKmh = Mathf.Abs(forwardSpeed) * 3.6f;
