@@ -58,7 +58,7 @@ public static partial class Scenes
 		{
 			if (initial.Key.IsInitOnly && initial.Value is Array array)
 			{
-				Array.Copy(array, (Array)initial.Key.GetValue(null), array.Length);
+				Array.Copy((Array)Copy(array), (Array)initial.Key.GetValue(null), array.Length);
 			}
 			else if (initial.Key.IsInitOnly && initial.Value is IList list)
 			{

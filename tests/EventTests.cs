@@ -52,6 +52,10 @@ public class EventTests
 		player.rigidbody.velocity = player.transform.forward * 10;
 		play.Run("frames 10");
 		Assert.InRange(Route.GetComponent<LineRenderer>().positionCount, 38, 45);
+		// and its checkpoints with it
+		GameObject[] checkpoints = GameObject.FindGameObjectsWithTag("checkPoint");
+		Assert.NotEmpty(checkpoints);
+		Assert.All(checkpoints, c => Assert.DoesNotContain(route, m => m.getPosition() == c.transform.position));
 		Assert.Equal(finish.transform.position, RouteManager.finishLinePosition);
 	}
 

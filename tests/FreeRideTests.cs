@@ -100,6 +100,8 @@ public class FreeRideTests
 	{
 		Play p = Ride("key UpArrow down", "seconds 1");
 		float plain = GameIstatistics.currentSpeed;
+		AudioClip clip = Resources.Load<AudioClip>("Sounds/nitro");
+		clip.length = 0.5f;  // ends while nitro is still held
 		p.Run("key Space down", "seconds 1");
 		Assert.True(Driver.isNitro && Car.transform.FindChild("nitroContainer").gameObject.activeSelf);
 		Assert.True(GameIstatistics.currentSpeed > 2.5f * plain);
@@ -107,6 +109,8 @@ public class FreeRideTests
 		float burnt = PlayerCarController.nitroFuelVal;
 		p.Run("key Space up", "key UpArrow up", "seconds 2");
 		Assert.InRange(PlayerCarController.nitroFuelVal - burnt, 0.09f, 0.11f);
+		p.Run("key UpArrow down", "key Space down", "frames 2");
+		Assert.True(System.Array.Find(Car.GetComponents<AudioSource>(), a => a.clip == clip).isPlaying);
 		p = new Play();
 		PlayerPrefs.SetInt("car1Upgrade1", 5);
 		Ride(p, false, "key UpArrow down", "key Space down", "seconds 1", "key Space up", "key UpArrow up");
@@ -253,10 +257,30 @@ public class FreeRideTests
 		Play p = Ride();
 		MissionControl.GameTaskList[0].type = GameTaskTypes.DISTANCE;
 		MissionControl.GameTaskList[1].type = GameTaskTypes.COLLECT_CASH_INGANE;
+		MissionControl.GameTaskList[2].type = GameTaskTypes.DISTANCE_WITHOUTHIT_INGAME;
 		p.Run("key UpArrow down", "seconds 8");
 		Assert.InRange(MissionControl.GameTaskList[0].val, GameIstatistics.distance - 50, GameIstatistics.distance);
+		Assert.InRange(MissionControl.GameTaskList[2].val, GameIstatistics.distance - 50, GameIstatistics.distance);
 		Assert.Equal((int)GameIstatistics.SessionCash, MissionControl.GameTaskList[1].val);
 		Assert.True(GameIstatistics.SessionCash >= 1);
+	}
+
+	[Fact]
+	public void DistanceAndDriftUnderAMetreBetweenChecksStillCount()
+	{
+		Play p = Ride(new Play(), true);
+		MissionControl.GameTaskList[0].type = GameTaskTypes.DISTANCE;
+		MissionControl.GameTaskList[1].type = GameTaskTypes.DRIFTDISTANCE;
+		// a crawl: an eighth of a metre a frame, under a metre between the checks every five frames
+		for (int frame = 0; frame < 80; frame++)
+		{
+			GameIstatistics.distance += 0.125f;
+			GameIstatistics.driftDistance += 0.125f;
+			p.Run("frames 1");
+		}
+		p.Run("frames 5");
+		Assert.Equal(10, MissionControl.GameTaskList[0].val);
+		Assert.Equal(10, MissionControl.GameTaskList[1].val);
 	}
 
 	[Fact]

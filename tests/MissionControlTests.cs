@@ -20,6 +20,33 @@ public class MissionControlTests
 	}
 
 	[Fact]
+	public void TasksOfAHigherLevelCompleteAtTheTargetTheyShow()
+	{
+		new Play();
+		MissionControl.GameTask task = MissionControl.GameTaskList[0];
+		foreach (GameTaskTypes type in new[] { GameTaskTypes.DISTANCE, GameTaskTypes.DISTANCE_INGAME, GameTaskTypes.DISTANCE_WITHOUTHIT_INGAME,
+			GameTaskTypes.HIT_TO_RIVAL, GameTaskTypes.COLLECT_CASH_INGANE, GameTaskTypes.COLLECT_CASH, GameTaskTypes.JUMP })
+		{
+			task.type = type;
+			MissionControl.IncGameTaskLevel(type);
+			int target = MissionControl.getTargetValueFromType(type);
+			task.val = 0;
+			MissionControl.CheckGameTask(type, target - 1);
+			Assert.False(task.isFinished, type + " below " + target);
+			task.val = 0;
+			MissionControl.CheckGameTask(type, target);
+			Assert.True(task.isFinished, type + " at " + target);
+			task.isFinished = false;
+		}
+		// a session's hits are sent whole at each check
+		task.type = GameTaskTypes.HIT_TO_RIVAL;
+		task.val = 0;
+		MissionControl.CheckGameTask(GameTaskTypes.HIT_TO_RIVAL, 1);
+		MissionControl.CheckGameTask(GameTaskTypes.HIT_TO_RIVAL, 1);
+		Assert.Equal(1, task.val);
+	}
+
+	[Fact]
 	public void LevelUpRaisesFinishedTasksAndDealsNewOnes()
 	{
 		new Play();

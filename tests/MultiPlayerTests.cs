@@ -118,6 +118,9 @@ public class MultiPlayerTests
 		Assert.Equal(CarType.PLAYER, MultiPlayerHelper.currentInterceptorAs);
 		Assert.True(p.Shows(Sent + "SELECTIONS:" + GameData.CURRENT_CAR_INDEX + ")") && p.Shows("scene GAME"));
 		Assert.Equal(GameState.PLAY, GameData.CURRENT_GAME_STATE);
+		// the runner starts ahead of the spawn node, the police behind it
+		Transform spawn = Scenes.FindInScene("MainCamera").GetComponent<CameraControl>().spawnNodes[4];
+		Assert.True(GameObject.FindGameObjectWithTag("Player").transform.InverseTransformPoint(spawn.position).z < -40);
 		p.Run("peer STATE:0");
 		Assert.Equal("BUSTED", TextOf("resultText"));
 	}

@@ -249,7 +249,7 @@ public class BaseCarControl : MonoBehaviour {
 		cursor = (GameObject)Instantiate(cursorPrefab,Vector3.zero,Quaternion.identity);
 		cursor.transform.parent = transform;
 		cursor.transform.localPosition = new Vector3(0,30,0);
-		cursor.transform.localRotation = Quaternion.Euler(0,cursor.transform.localRotation.y,0);
+		cursor.transform.localRotation = Quaternion.Euler(0,cursor.transform.localRotation.eulerAngles.y,0);
 
 		if(GameData.CURRENT_GAME_MODE == GameMode.MULTI && GameData.CURRENT_GAME_TYPE == GameType.INTERCEPTOR){
 			if(MultiPlayerHelper.currentInterceptorAs == CarType.PLAYER){
@@ -285,7 +285,7 @@ public class BaseCarControl : MonoBehaviour {
 		GameObject cursorD = (GameObject)Instantiate(cursor,Vector3.zero,Quaternion.identity);
 		cursorD.transform.parent = transform;
 		cursorD.transform.localPosition = new Vector3(0,30,0);
-		cursorD.transform.localRotation = Quaternion.Euler(0,cursorD.transform.localRotation.y,0);
+		cursorD.transform.localRotation = Quaternion.Euler(0,cursorD.transform.localRotation.eulerAngles.y,0);
 
 		transform.FindChild("policeLamp").gameObject.SetActive(true);
 

@@ -234,7 +234,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                             {
                                 GameTaskList[indexInList].val += val;
-                                if (GameTaskList[indexInList].val >= DISTANCE_TARGET+ DISTANCE_LEVEL*1000)
+                                if (GameTaskList[indexInList].val >= DISTANCE_TARGET+ DISTANCE_LEVEL*2000)
                                 {
                                     GameTaskList[indexInList].isFinished = true;
                                     isNewGameTaskComplete = true;
@@ -253,7 +253,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val = val;
-                            if (GameTaskList[indexInList].val >= DISTANCE_INGAME_TARGET + DISTANCE_INGAME_LEVEL * 250)
+                            if (GameTaskList[indexInList].val >= DISTANCE_INGAME_TARGET + DISTANCE_INGAME_LEVEL * 500)
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -268,8 +268,8 @@ public class MissionControl : MonoBehaviour
                     {
                         if (!GameTaskList[indexInList].isFinished)
                         {
-                            GameTaskList[indexInList].val += val;
-                            if (GameTaskList[indexInList].val >= DISTANCE_WITHOUTHIT_INGAME_TARGET + DISTANCE_WITHOUTHIT_INGAME_LEVEL * 50)
+                            GameTaskList[indexInList].val = val;
+                            if (GameTaskList[indexInList].val >= DISTANCE_WITHOUTHIT_INGAME_TARGET + DISTANCE_WITHOUTHIT_INGAME_LEVEL * COLLECT_CASH_INGANE_TARGET)
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -285,8 +285,8 @@ public class MissionControl : MonoBehaviour
                     {
                         if (!GameTaskList[indexInList].isFinished)
                         {
-                            GameTaskList[indexInList].val += val;
-                            if (GameTaskList[indexInList].val >= HIT_TO_RIVAL_TARGET + HIT_TO_RIVAL_LEVEL*3)
+                            GameTaskList[indexInList].val = val;
+                            if (GameTaskList[indexInList].val >= HIT_TO_RIVAL_TARGET + HIT_TO_RIVAL_LEVEL*2)
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -304,7 +304,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val =val;
-                            if (GameTaskList[indexInList].val >= COLLECT_CASH_INGANE_TARGET + JUMP_TARGET * COLLECT_CASH_INGANE_LEVEL)
+                            if (GameTaskList[indexInList].val >= COLLECT_CASH_INGANE_TARGET + COLLECT_CASH_INGANE_TARGET * COLLECT_CASH_INGANE_LEVEL)
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -323,7 +323,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val += val;
-                            if (GameTaskList[indexInList].val >= COLLECT_CASH_TARGET + COLLECT_CASH_INGANE_TARGET * COLLECT_CASH_LEVEL)
+                            if (GameTaskList[indexInList].val >= COLLECT_CASH_TARGET + 1000 * COLLECT_CASH_LEVEL)
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -393,7 +393,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val += val;
-                            if (GameTaskList[indexInList].val >= JUMP_TARGET + JUMP_LEVEL*2)
+                            if (GameTaskList[indexInList].val >= JUMP_TARGET + JUMP_LEVEL*5)
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;

@@ -87,6 +87,8 @@ public class PlayerCarSoundController : MonoBehaviour, ICarControl
             {
                 carEngineSound.stop();
                 brakeAudioSource.volume = 0;
+                nitroAudioSource.volume = 0;
+                crashType = -1;
 
                 if (sirenAudioSource)
                 {
@@ -159,6 +161,10 @@ public class PlayerCarSoundController : MonoBehaviour, ICarControl
                         {
                             nitroAudioSource.Stop();
                         }
+                    }
+                    else
+                    {
+                        nitroVolumeVal = 0;
                     }
                 }
 

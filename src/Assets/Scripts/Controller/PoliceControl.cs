@@ -376,9 +376,9 @@ public class PoliceControl : BaseAIControl,IAIControl,ICarControl {
                 bestDistanceInFront = rmDist;
             }
 
-            if(rmDist < bestDistance){
+            if(Mathf.Abs(rmDist) < bestDistance){
                 bestTarget = rmObj.transform.GetComponent<RoadMarker>();
-                bestDistance = rmDist;
+                bestDistance = Mathf.Abs(rmDist);
             }
         }
 

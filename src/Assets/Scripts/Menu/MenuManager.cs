@@ -111,6 +111,7 @@ public class MenuManager : MonoBehaviour
 	public void showSelectCarMenu(GameObject currentMenu)
 	{
 		GameData.CURRENT_GAME_STATE = GameState.SELECTCAR;
+		CancelInvoke ();
 		menuCanvasCamera.SetActive (false);
 		if (currentMenu != null) 
 		{

@@ -173,13 +173,13 @@ public class CameraControl : MonoBehaviour
 				if(spawnReversed[GameData.SPAWN_INDEX]){
 					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.back*45);
 				}else{
-					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.forward*45);
+					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.back*45);
 				}
 			}else{		
 				if(spawnReversed[GameData.SPAWN_INDEX]){
 					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.forward*45);
 				}else{
-					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.back*45);
+					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.forward*45);
 				}
 			}
 			GameObject otherCarGameObj=(GameObject)Instantiate(cars[GameData.CURRENT_CAR_INDEX],currentSpawnNode.position+Vector3.up*3,Quaternion.Euler(currentSpawnNode.rotation.eulerAngles.x+90, currentSpawnNode.rotation.eulerAngles.y, currentSpawnNode.rotation.eulerAngles.z));

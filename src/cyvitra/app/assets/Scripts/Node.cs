@@ -19,7 +19,7 @@ public class Node : MonoBehaviour {
         thisNode.transform.parent = this.transform.parent;
 
         Node nodeComponent = thisNode.GetComponent<Node>();
-        nodeComponent.id = nm.getNodeCount()+1;
+        nodeComponent.id = nm.getNodeCount();
         nodeComponent.connectedNodes = new Transform[] { this.transform };
 
         Transform[] newArray = new Transform[this.connectedNodes.Length + 1];

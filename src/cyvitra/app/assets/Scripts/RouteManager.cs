@@ -47,7 +47,7 @@ public class RouteManager : MonoBehaviour {
         currentEndNode = endPoints[selectedRouteIndex];
         currentRouteList = generateRoutePath(startPoints[selectedRouteIndex], currentEndNode);
         drawRoutePath(currentRouteList);
-        generateRacePoints(true);
+        generateRacePoints(currentRouteList, true);
     }
 
     public void updateRouteForPlayer(Node newStartNode)
@@ -56,7 +56,7 @@ public class RouteManager : MonoBehaviour {
         {
             List<RoadMarker> routeList = generateRoutePath(newStartNode, currentEndNode);        
             drawRoutePath(routeList);
-            generateRacePoints(false);
+            generateRacePoints(routeList, false);
         }
     }
 
@@ -121,7 +121,7 @@ public class RouteManager : MonoBehaviour {
         }
     }
 
-    private void generateRacePoints(bool withFinish)
+    private void generateRacePoints(List<RoadMarker> routeList, bool withFinish)
     {
         GameObject[] checkpoints = GameObject.FindGameObjectsWithTag("checkPoint");
         foreach (GameObject cp in checkpoints)
@@ -138,22 +138,22 @@ public class RouteManager : MonoBehaviour {
             }
         }
 
-        int roadMarkerCount = currentRouteList.Count;
+        int roadMarkerCount = routeList.Count;
         for (int x = 0; x < roadMarkerCount; x++)
         {
             if (x < roadMarkerCount - 1)
             {
                 if (x > 0 && x % 20 == 0 && x < roadMarkerCount - 2)
                 {
-                    Instantiate(checkPointPrefab, currentRouteList[x].getPosition(), currentRouteList[x].getRotation());
+                    Instantiate(checkPointPrefab, routeList[x].getPosition(), routeList[x].getRotation());
                 }
                 continue;
             }
 
             if (withFinish)
             {
-                Instantiate(finishPointPrefab, currentRouteList[x].getPosition(), currentRouteList[x].getRotation());
-                finishLinePosition = currentRouteList[x].getPosition();
+                Instantiate(finishPointPrefab, routeList[x].getPosition(), routeList[x].getRotation());
+                finishLinePosition = routeList[x].getPosition();
             }
         }
     }    
