@@ -169,18 +169,11 @@ public class CameraControl : MonoBehaviour
 				backCam.transform.parent=playerCar.transform;
 				backCam.transform.localRotation=Quaternion.Euler(0,180,180);
 			}
+			//the car is already turned for a reversed spawn: police behind, runner ahead
 			if (MultiPlayerHelper.currentInterceptorAs == CarType.POLICE) {
-				if(spawnReversed[GameData.SPAWN_INDEX]){
-					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.back*45);
-				}else{
-					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.back*45);
-				}
+				playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.back*45);
 			}else{		
-				if(spawnReversed[GameData.SPAWN_INDEX]){
-					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.forward*45);
-				}else{
-					playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.forward*45);
-				}
+				playerCar.transform.position+=playerCar.transform.TransformDirection(Vector3.forward*45);
 			}
 			GameObject otherCarGameObj=(GameObject)Instantiate(cars[GameData.CURRENT_CAR_INDEX],currentSpawnNode.position+Vector3.up*3,Quaternion.Euler(currentSpawnNode.rotation.eulerAngles.x+90, currentSpawnNode.rotation.eulerAngles.y, currentSpawnNode.rotation.eulerAngles.z));
 			if(spawnReversed[GameData.SPAWN_INDEX]){
