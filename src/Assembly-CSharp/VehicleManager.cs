@@ -136,8 +136,7 @@ public class VehicleManager : MonoBehaviour {
 				bool rampaGenerated = false;
 				if(rampaTimer >= rampaTimeout) {
 					rampaTimer = 0f;
-					int ri = Random.Range(0, 4);
-					if(ri == 0) {
+					if(Random.Range(0, 4) == 0) {
 						if(this.generateRampa(coll.transform)) {
 							rampaGenerated = true;
 							rampaTimeout = Random.Range(30f, 50f);
@@ -343,7 +342,7 @@ public class VehicleManager : MonoBehaviour {
 						targetPos = t.position + t.TransformDirection( Vector3.left * sidePos ) + Vector3.down * 1.5f;
 					}
 					
-					GameObject t1 = (GameObject)Spawn( vehiclePrefabs[lastVehicleIndex] , targetPos , Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z ));
+					GameObject t1 = Spawn( vehiclePrefabs[lastVehicleIndex] , targetPos , Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z ));
 					lastVehiclePos = t1.transform.position;
 					t1.transform.Rotate(0f, carRotation, 0f, Space.Self);
 					VehicleControl vc = t1.GetComponent<VehicleControl>();

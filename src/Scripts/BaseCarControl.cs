@@ -153,20 +153,20 @@ public class BaseCarControl : MonoBehaviour {
 		carSoundController.Start_Controller (this);
 
 		if(isInterior){
-			interior = transform.FindChild("interior").gameObject as GameObject;
+			interior = transform.FindChild("interior").gameObject;
 		}
 
 		if(GameData.GetCurrentScene() == GameScenes.GAME){
 			
 			carDriftController = gameObject.AddComponent<CarDriftEffectControl>();
-			((CarDriftEffectControl)carDriftController).roadSmokePrefab = (GameObject)Resources.Load<GameObject>("Prefabs/roadSmokeEffectPrefab");
-			((CarDriftEffectControl)carDriftController).groundSmokePrefab = (GameObject)Resources.Load<GameObject>("Prefabs/groundSmokeEffectPrefab");
-			((CarDriftEffectControl)carDriftController).skidMarkPrefab = (GameObject)Resources.Load<GameObject>("Prefabs/skidMarkPrefab");
+			((CarDriftEffectControl)carDriftController).roadSmokePrefab = Resources.Load<GameObject>("Prefabs/roadSmokeEffectPrefab");
+			((CarDriftEffectControl)carDriftController).groundSmokePrefab = Resources.Load<GameObject>("Prefabs/groundSmokeEffectPrefab");
+			((CarDriftEffectControl)carDriftController).skidMarkPrefab = Resources.Load<GameObject>("Prefabs/skidMarkPrefab");
 			carDriftController.Start_Controller (this);
 
 			carCrashController = gameObject.AddComponent<CarCrashController>();
 
-			GameObject healthBar = (GameObject)Resources.Load<GameObject>("Prefabs/healthBarPrefab");
+			GameObject healthBar = Resources.Load<GameObject>("Prefabs/healthBarPrefab");
 			GameObject myHealthBar = (GameObject)Instantiate(healthBar,Vector3.zero,Quaternion.identity);
 			myHealthBar.transform.parent = transform;
 			myHealthBar.transform.localPosition = new Vector3(-carWidth,1f,-carHeight);
@@ -182,7 +182,7 @@ public class BaseCarControl : MonoBehaviour {
 
 			for(int i = 0 ; i < 2 ; i++){
 				float sign = i == 0 ? -1 : 1;
-				GameObject nearMissCollider = (GameObject)Resources.Load<GameObject>("Prefabs/nearMissColliderPrefab");
+				GameObject nearMissCollider = Resources.Load<GameObject>("Prefabs/nearMissColliderPrefab");
 				GameObject newNearMissCollider = (GameObject)Instantiate(nearMissCollider,Vector3.zero,Quaternion.identity);
 				newNearMissCollider.transform.parent = transform;
 				newNearMissCollider.transform.localPosition = new Vector3((carWidth+1)*sign,0.7f,0);
@@ -198,7 +198,7 @@ public class BaseCarControl : MonoBehaviour {
 	void initRivalCar(){
 		carController = gameObject.AddComponent<RivalControl>();
 		((RivalControl)carController).tag = "rival";
-		BaseCarControl player = GameObject.FindGameObjectWithTag("Player").GetComponent<BaseCarControl>() as BaseCarControl;
+		BaseCarControl player = GameObject.FindGameObjectWithTag("Player").GetComponent<BaseCarControl>();
 		switch (GameData.CURRENT_GAME_DIFICULTY) {
 		case GameDifficulty.EASY:
 			((RivalControl)carController).maxSpeed = maxTopSpeed * 0.35f;
@@ -237,7 +237,7 @@ public class BaseCarControl : MonoBehaviour {
 
 		carController.Start_Controller (this);
 
-		GameObject healthBar = (GameObject)Resources.Load<GameObject>("Prefabs/rivalHealthBarPrefab");
+		GameObject healthBar = Resources.Load<GameObject>("Prefabs/rivalHealthBarPrefab");
 		GameObject myHealthBar = (GameObject)Instantiate(healthBar,Vector3.zero,Quaternion.identity);
 		myHealthBar.GetComponent<HealthBarControl>().autoHide = false;
 		myHealthBar.GetComponent<HealthBarControl>().distanceScaling = true;
@@ -258,14 +258,14 @@ public class BaseCarControl : MonoBehaviour {
 		}
 
 		carDriftController = gameObject.AddComponent<CarDriftEffectControl>();
-		((CarDriftEffectControl)carDriftController).roadSmokePrefab = (GameObject)Resources.Load<GameObject>("Prefabs/roadSmokeEffectPrefab");
+		((CarDriftEffectControl)carDriftController).roadSmokePrefab = Resources.Load<GameObject>("Prefabs/roadSmokeEffectPrefab");
 		carDriftController.Start_Controller (this);
 	}
 
 	void initPoliceCar(){
 		carController = gameObject.AddComponent<PoliceControl>();
 		((PoliceControl)carController).tag = "police";
-		BaseCarControl player = GameObject.FindGameObjectWithTag("Player").GetComponent<BaseCarControl>() as BaseCarControl;
+		BaseCarControl player = GameObject.FindGameObjectWithTag("Player").GetComponent<BaseCarControl>();
 		((PoliceControl)carController).maxSpeed = player.playerCarController.topSpeed + 25;
 		acceUpgrade = player.acceUpgrade + constantInterpolation;
 
@@ -273,7 +273,7 @@ public class BaseCarControl : MonoBehaviour {
 
 		carController.Start_Controller (this);
 
-		GameObject healthBar = (GameObject)Resources.Load<GameObject>("Prefabs/policeHealthBarPrefab");
+		GameObject healthBar = Resources.Load<GameObject>("Prefabs/policeHealthBarPrefab");
 		GameObject myHealthBar = (GameObject)Instantiate(healthBar,Vector3.zero,Quaternion.identity);
 		myHealthBar.GetComponent<HealthBarControl>().autoHide = false;
 		myHealthBar.GetComponent<HealthBarControl>().distanceScaling = true;
@@ -290,7 +290,7 @@ public class BaseCarControl : MonoBehaviour {
 		transform.FindChild("policeLamp").gameObject.SetActive(true);
 
 		carDriftController = gameObject.AddComponent<CarDriftEffectControl>();
-		((CarDriftEffectControl)carDriftController).roadSmokePrefab = (GameObject)Resources.Load<GameObject>("Prefabs/roadSmokeEffectPrefab");
+		((CarDriftEffectControl)carDriftController).roadSmokePrefab = Resources.Load<GameObject>("Prefabs/roadSmokeEffectPrefab");
 		carDriftController.Start_Controller (this);
 	}
 	
@@ -372,10 +372,8 @@ public class BaseCarControl : MonoBehaviour {
 		for(int i = 0 ; i < myTransforms.Length ; i++){
 			if(myTransforms[i].name.Equals("body")){
 				BoxCollider c = myTransforms[i].GetComponent<BoxCollider>();
-				float colliderWidth = c.size.x/2;
-				float colliderHeight = c.size.z/2 + c.center.z;
-				carWidth = colliderWidth;
-				carHeight = colliderHeight;
+				carWidth = c.size.x/2;
+				carHeight = c.size.z/2 + c.center.z;
 			}
 			if(myTransforms[i].name.Equals("body_LOD_1") || myTransforms[i].name.Equals("body_LOD_2") || myTransforms[i].name.Equals("body_LOD_3")){
 				Material[] mats = myTransforms[i].renderer.materials;
@@ -514,7 +512,7 @@ public class BaseCarControl : MonoBehaviour {
 			nitroContainer.SetActive(false);
 		}
 
-		if((bool)backLightsMat){
+		if(backLightsMat){
 			if(playerCarController.throttle < 0){
 				backLightIntensity = Mathf.Lerp(backLightIntensity,3,15*Time.deltaTime);
 			}else{

@@ -145,8 +145,7 @@ public class PoliceControl : BaseAIControl,IAIControl,ICarControl {
         }
         if (Physics.Raycast (trans.position + transform.TransformDirection(rayStartPoint_FL), trans.TransformDirection(Vector3.forward), out hit, hitRotationDistance, layerMask3) && !hit.transform.tag.Equals("Player"))
         {
-            float temp = Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
-            totalAngleChange += temp;
+            totalAngleChange += Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
             hitDirectionCount ++;
         }
         /////////////Front middle hit check
@@ -158,8 +157,7 @@ public class PoliceControl : BaseAIControl,IAIControl,ICarControl {
         /////////////Front right hit check
         if (Physics.Raycast (trans.position + transform.TransformDirection(rayStartPoint_FR), trans.TransformDirection(Vector3.forward), out hit, hitRotationDistance, layerMask3)&& !hit.transform.tag.Equals("Player"))
         {
-            float temp = Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
-            totalAngleChange -= temp;
+            totalAngleChange -= Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
             hitDirectionCount ++;
         }
 

@@ -87,8 +87,7 @@ public class RivalControl : BaseAIControl,IAIControl,ICarControl {
         }
         if (Physics.Raycast (trans.position + transform.TransformDirection(rayStartPoint_FL), trans.TransformDirection(Vector3.forward), out hit, hitRotationDistance, layerMask1))
         {
-            float temp = Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
-            totalAngleChange += temp;
+            totalAngleChange += Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
             hitDirectionCount ++;
         }
         /////////////Front middle hit check
@@ -100,8 +99,7 @@ public class RivalControl : BaseAIControl,IAIControl,ICarControl {
         /////////////Front right hit check
         if (Physics.Raycast (trans.position + transform.TransformDirection(rayStartPoint_FR), trans.TransformDirection(Vector3.forward), out hit, hitRotationDistance, layerMask1))
         {
-            float temp = Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
-            totalAngleChange -= temp;
+            totalAngleChange -= Mathf.Min(hitRotationDistance,hitRotationDistance / hit.distance) * 0.03f;
             hitDirectionCount ++;
         }
 
