@@ -201,16 +201,16 @@ public class BaseCarControl : MonoBehaviour {
 		BaseCarControl player = GameObject.FindGameObjectWithTag("Player").GetComponent<BaseCarControl>();
 		switch (GameData.CURRENT_GAME_DIFICULTY) {
 		case GameDifficulty.EASY:
-			((RivalControl)carController).maxSpeed = maxTopSpeed * 0.35f;
-			acceUpgrade = 0.4f;
+			((RivalControl)carController).maxSpeed = maxTopSpeed * GameData.AI_SPEED_EASY;
+			acceUpgrade = GameData.AI_ACCE_EASY;
 			break;
 		case GameDifficulty.MEDIUM:
-			((RivalControl)carController).maxSpeed = maxTopSpeed * 0.45f;
-			acceUpgrade = 0.42f;
+			((RivalControl)carController).maxSpeed = maxTopSpeed * GameData.AI_SPEED_MEDIUM;
+			acceUpgrade = GameData.AI_ACCE_MEDIUM;
 			break;
 		case GameDifficulty.HARD:
-			((RivalControl)carController).maxSpeed = maxTopSpeed*0.5f;
-			acceUpgrade = 0.5f;
+			((RivalControl)carController).maxSpeed = maxTopSpeed*GameData.AI_SPEED_HARD;
+			acceUpgrade = GameData.AI_ACCE_HARD;
 			break;
 		}
 

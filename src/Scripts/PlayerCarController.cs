@@ -39,7 +39,7 @@ public class PlayerCarController : MonoBehaviour, ICarControl {
 	//0..1 of the max rpm
 	public static float engineRpm = 0;
 	//0..2
-	public static float nitroFuelVal = 2;
+	public static float nitroFuelVal = maxNitroFuel;
 	//0-based
 	public static int currentGear = 0;
 	public static RoadMarker nearestRoadMarker;

@@ -49,7 +49,7 @@ public class locationMenuOperations:MonoBehaviour
                     titleTexts[i].text = "FREE RIDE";
                     break;
             }
-            if(i<6)
+            if(i<LocationData.EVENT_COUNT)
             switch (LocationData.spawnPoints[i].getDifficulty())
             {
                 case GameDifficulty.EASY:

@@ -191,7 +191,7 @@ public class PlayerCarSoundController : MonoBehaviour, ICarControl
             carEngineSound.rpm = rpm;
             if (GameData.CURRENT_GAME_STATE == GameState.PLAY || GameData.CURRENT_GAME_STATE == GameState.GAMOVERPREPARE || GameData.GetCurrentScene() == GameScenes.MAINMENU)
             {
-                carEngineSound.volume = 0.5f * GameData.soundVolume;
+                carEngineSound.volume = GameData.DEFAULT_CAR_SOUND_VOLUME * GameData.soundVolume;
             }
             else
             {

@@ -109,7 +109,7 @@ public class PoliceControl : BaseAIControl,IAIControl,ICarControl {
 
                 if(GameState.PLAY == GameData.CURRENT_GAME_STATE ){
                     GameIstatistics.escapeCopCount++;
-                    GameIstatistics.eventDescQueue.Enqueue(new GameIstatistics.EventInfoData(0,"ESCAPED FROM COP : "+GameIstatistics.escapeCopCount));
+                    GameIstatistics.eventDescQueue.Enqueue(new GameIstatistics.EventInfoData(EventType.EVENT,"ESCAPED FROM COP : "+GameIstatistics.escapeCopCount));
                 }
 
                 NearestPoliceDistanceToPlayer = 9999999f;

@@ -200,7 +200,7 @@ public class MultiplayerPanelControl : MonoBehaviour
 
 	public void startMultiplayer()
 	{
-		GameData.SPAWN_INDEX = UnityEngine.Random.Range (0, 6);
+		GameData.SPAWN_INDEX = UnityEngine.Random.Range (0, LocationData.EVENT_COUNT);
 		MultiPlayerHelper.sendRealTimeMessageSELECTIONS (GameData.CURRENT_CAR_INDEX);
 
 		if (GameData.CURRENT_GAME_TYPE != GameType.INTERCEPTOR) 

@@ -346,7 +346,7 @@ public class CameraControl : MonoBehaviour
 	}
 	public void leaveMatch(){
 		MultiPlayerHelper.cancelMultiplayer ();
-		MultiPlayerHelper.MP_YOUR_CURRENT_STATE = 0;
+		MultiPlayerHelper.MP_YOUR_CURRENT_STATE = MultiPlayerState.MAINMENU;
 		GameIstatistics.reset ();
 		GameData.CURRENT_GAME_STATE = GameState.SELECTCAR;
 		GameLoadingSceneControl.TARGET_SCENE=GameScenes.MAINMENU;

@@ -34,12 +34,12 @@ public class GameoverPreparePanelOperations : MonoBehaviour
         eventPanel.SetActive(false);
         freeRidePanel.SetActive(false);
 
-        if(MultiPlayerHelper.MP_OTHER_CURRENT_STATE == 1)
+        if(MultiPlayerHelper.MP_OTHER_CURRENT_STATE == (int)MultiPlayerState.PLAYING)
         {
-            MultiPlayerHelper.sendRealTimeMessageSTATE(0);
+            MultiPlayerHelper.sendRealTimeMessageSTATE(GameMultiState.LOST);
         }
 
-        MultiPlayerHelper.MP_OTHER_CURRENT_STATE = 0;
+        MultiPlayerHelper.MP_OTHER_CURRENT_STATE = GameMultiState.LOST;
 
         if(GameData.CURRENT_GAME_TYPE == GameType.FREE_RIDE)
         {
