@@ -140,16 +140,16 @@ public class VehicleControl : MonoBehaviour {
 		mainCamera = GameObject.FindGameObjectWithTag("MainCamera").transform;		
 		visibleDistance = ((SphereCollider)GameObject.Find("VehicleManagerObj").collider).radius * 1.1f;
 		
-		WheelCollider[] arr = gameObject.GetComponentsInChildren<WheelCollider>();
-		foreach(WheelCollider no in arr) {
-			if(no.transform.name.Equals("flWheel")) {
-				flWheel = no;
-			} if(no.transform.name.Equals("frWheel")) {
-				frWheel = no;
-			} if(no.transform.name.Equals("rlWheel")) {
-				rlWheel = no;
-			} if(no.transform.name.Equals("rrWheel")) {
-				rrWheel = no;
+		WheelCollider[] wheelColliders = gameObject.GetComponentsInChildren<WheelCollider>();
+		foreach(WheelCollider wheel in wheelColliders) {
+			if(wheel.transform.name.Equals("flWheel")) {
+				flWheel = wheel;
+			} if(wheel.transform.name.Equals("frWheel")) {
+				frWheel = wheel;
+			} if(wheel.transform.name.Equals("rlWheel")) {
+				rlWheel = wheel;
+			} if(wheel.transform.name.Equals("rrWheel")) {
+				rrWheel = wheel;
 			}
 		}
 		
@@ -166,8 +166,8 @@ public class VehicleControl : MonoBehaviour {
 		rayStartPoint_FM = Vector3.forward * zOffset + Vector3.up * 0.7f;
 		rayStartPoint_FR = Vector3.right * xOffset + Vector3.forward * zOffset + Vector3.up * 0.7f;
 		
-		Transform[] trans = gameObject.GetComponentsInChildren<Transform>();
-		foreach(Transform t in trans) {
+		Transform[] childTransforms = gameObject.GetComponentsInChildren<Transform>();
+		foreach(Transform t in childTransforms) {
 			if(t.name.Equals("shadow")) {
 				shadow = t;
 				break;
@@ -479,17 +479,17 @@ public class VehicleControl : MonoBehaviour {
 		WheelHit wheelHit;
 		
 		int groundHits = 0;
-		int iTemp = 0;
+		int frontHits = 0;
 		if(flWheel.GetGroundHit(out wheelHit)) {
 			groundHits++;
-			iTemp++;
+			frontHits++;
 			isFlGround = true;
 		} else
 			isFlGround = false;
 		
 		if(frWheel.GetGroundHit(out wheelHit)) {
 			groundHits++;
-			iTemp++;
+			frontHits++;
 			isFrGround = true;
 		} else
 			isFrGround = false;
@@ -507,7 +507,7 @@ public class VehicleControl : MonoBehaviour {
 			isRrGround = false;
 		
 		groundHitCount = groundHits;
-		frontHitCount = iTemp;
+		frontHitCount = frontHits;
 		
 		if(shadow) {
 			if(groundHitCount <= 2)

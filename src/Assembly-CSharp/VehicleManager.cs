@@ -153,7 +153,7 @@ public class VehicleManager : MonoBehaviour {
 		}
 	}
 	
-	private bool generatePoliceOrHeli(Transform trans) {
+	private bool generatePoliceOrHeli(Transform t) {
 		if(GameData.CURRENT_GAME_TYPE != GameType.INTERCEPTOR) {
 			if(this.oldVehicleHitCount != GameIstatistics.vehicleHitCount && GameIstatistics.vehicleHitCount - this.oldVehicleHitCount >= 3 && GameIstatistics.raceTime > 30f) {
 				if(this.policeGenerateCounter > 0 && this.policeGenerateCounter % 2 == 0 && HeliControl.currentHeliCount <= 0) {
@@ -162,7 +162,7 @@ public class VehicleManager : MonoBehaviour {
 					this.policeGenerateCounter++;
 					return true;
 				}
-				if(this.generatePolice(trans)) {
+				if(this.generatePolice(t)) {
 					this.oldVehicleHitCount = GameIstatistics.vehicleHitCount;
 					this.policeGenerateCounter++;
 					return true;
@@ -261,28 +261,28 @@ public class VehicleManager : MonoBehaviour {
 				int carIndex = GameData.CURRENT_CAR_INDEX + 1;
 				carIndex = Mathf.Clamp(carIndex, 0, cameraControl.cars.Length - 1);
 				
-				GameObject t1 = null;
+				GameObject policeCar = null;
 				bool init = true;
 				if(preloadedPoliceCar != null) {
-					t1 = preloadedPoliceCar;
-					t1.SetActive(true);
-					t1.transform.position = targetPos;
-					t1.transform.rotation =  Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z );
+					policeCar = preloadedPoliceCar;
+					policeCar.SetActive(true);
+					policeCar.transform.position = targetPos;
+					policeCar.transform.rotation =  Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z );
 					init = false;
 					preloadedPoliceCar = null;
 				} else {
-					t1 = (GameObject)Instantiate( cameraControl.cars[carIndex] , targetPos , Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z ));
+					policeCar = (GameObject)Instantiate( cameraControl.cars[carIndex] , targetPos , Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z ));
 				}
 				
-				t1.transform.Rotate(0f, carRotation, 0f, Space.Self);
+				policeCar.transform.Rotate(0f, carRotation, 0f, Space.Self);
 				if(init) {
-					BaseCarControl bcc = t1.GetComponent<BaseCarControl>();
+					BaseCarControl bcc = policeCar.GetComponent<BaseCarControl>();
 					bcc.carType = CarType.POLICE;
 					bcc.InitCar();
 				}
 				
-				t1.rigidbody.angularVelocity = Vector3.zero;
-				t1.rigidbody.velocity = Vector3.zero;
+				policeCar.rigidbody.angularVelocity = Vector3.zero;
+				policeCar.rigidbody.velocity = Vector3.zero;
 				PoliceControl.currentActivePoliceCount += 1;
 				return true;
 			}
@@ -342,15 +342,15 @@ public class VehicleManager : MonoBehaviour {
 						targetPos = t.position + t.TransformDirection( Vector3.left * sidePos ) + Vector3.down * 1.5f;
 					}
 					
-					GameObject t1 = Spawn( vehiclePrefabs[lastVehicleIndex] , targetPos , Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z ));
-					lastVehiclePos = t1.transform.position;
-					t1.transform.Rotate(0f, carRotation, 0f, Space.Self);
-					VehicleControl vc = t1.GetComponent<VehicleControl>();
+					GameObject vehicle = Spawn( vehiclePrefabs[lastVehicleIndex] , targetPos , Quaternion.Euler( t.rotation.eulerAngles.x+90f, t.rotation.eulerAngles.y, t.rotation.eulerAngles.z ));
+					lastVehiclePos = vehicle.transform.position;
+					vehicle.transform.Rotate(0f, carRotation, 0f, Space.Self);
+					VehicleControl vc = vehicle.GetComponent<VehicleControl>();
 					vc.setCurrentRoadMarkerValues(rmg, rm.index, sidePos, tr);
 					vc.checkForNewTarget();
 					
-					t1.rigidbody.angularVelocity = Vector3.zero;
-					t1.rigidbody.velocity = Vector3.zero;
+					vehicle.rigidbody.angularVelocity = Vector3.zero;
+					vehicle.rigidbody.velocity = Vector3.zero;
 					
 					if(++ lastVehicleIndex > vehiclePrefabs.Length - 1) lastVehicleIndex = 0;
 					currentActiveVehicleCount++;

@@ -281,11 +281,11 @@ public class BaseCarControl : MonoBehaviour {
 		myHealthBar.transform.localPosition = new Vector3(0f,1.5f,0);
 		myHealthBar.transform.localRotation = Quaternion.Euler(0,0,0);
 
-		GameObject cursor=(GameObject)Resources.Load("Prefabs/policeCursorPrefab");
-		GameObject cursorD = (GameObject)Instantiate(cursor,Vector3.zero,Quaternion.identity);
-		cursorD.transform.parent = transform;
-		cursorD.transform.localPosition = new Vector3(0,30,0);
-		cursorD.transform.localRotation = Quaternion.Euler(0,cursorD.transform.localRotation.eulerAngles.y,0);
+		GameObject cursorPrefab=(GameObject)Resources.Load("Prefabs/policeCursorPrefab");
+		GameObject policeCursor = (GameObject)Instantiate(cursorPrefab,Vector3.zero,Quaternion.identity);
+		policeCursor.transform.parent = transform;
+		policeCursor.transform.localPosition = new Vector3(0,30,0);
+		policeCursor.transform.localRotation = Quaternion.Euler(0,policeCursor.transform.localRotation.eulerAngles.y,0);
 
 		transform.FindChild("policeLamp").gameObject.SetActive(true);
 

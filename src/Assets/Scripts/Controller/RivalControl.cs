@@ -60,7 +60,7 @@ public class RivalControl : BaseAIControl,IAIControl,ICarControl {
         if(GameData.CURRENT_GAME_TYPE != GameType.INTERCEPTOR){
             checkForNewTarget();
         } else {
-            checkForNewTarget2();
+            checkForNewRoadMarkerTarget();
             if(Time.frameCount % 30 == 0){
                 float dist = Vector3.Distance(trans.position,mainCamera.position);
                 if(GameData.CURRENT_GAME_STATE == GameState.PLAY && dist > 800f){
@@ -133,7 +133,7 @@ public class RivalControl : BaseAIControl,IAIControl,ICarControl {
         }
     }
 
-    public void checkForNewTarget2() {
+    public void checkForNewRoadMarkerTarget() {
         if(Vector3.Distance(trans.position,currentTarget) <= 20f){
            if(!goRevertForRoute ){
                 currentRoadMarkerIndex ++;
@@ -143,19 +143,19 @@ public class RivalControl : BaseAIControl,IAIControl,ICarControl {
 
             if(currentRoadMarker.connectedMarkers != null && currentRoadMarker.connectedMarkers.Length > 0 && changeRoad){
                 
-                RoadMarker tempRoadMarker1 = null;
+                RoadMarker connectedMarker = null;
                 int randConnectedIndex = Random.Range(0,currentRoadMarker.connectedMarkers.Length);
-                tempRoadMarker1 = currentRoadMarker.connectedMarkers[randConnectedIndex].GetComponent<RoadMarker>();
+                connectedMarker = currentRoadMarker.connectedMarkers[randConnectedIndex].GetComponent<RoadMarker>();
                 
                 //get road markergroup that contains new roadMarker
-                RoadMarkerGroup group = tempRoadMarker1.getTransform().parent.GetComponent<RoadMarkerGroup>();
-                if(tempRoadMarker1.index >= group.markerCount-1){
+                RoadMarkerGroup group = connectedMarker.getTransform().parent.GetComponent<RoadMarkerGroup>();
+                if(connectedMarker.index >= group.markerCount-1){
                     goRevertForRoute = true;
                 } else {
                   goRevertForRoute = false;
                 }
 
-                setCurrentRoadMarkerValues(group,tempRoadMarker1.index,goRevertForRoute);
+                setCurrentRoadMarkerValues(group,connectedMarker.index,goRevertForRoute);
                 
                 changeRoad = false;
             } else if(currentRoadMarkerIndex < 0 || currentRoadMarkerIndex> currentRoadMarkerGroup.roadMarkers.Length-1){

@@ -127,7 +127,7 @@ public class MenuCameraControl : MonoBehaviour {
 				selectLocationView();
 				break;
 		}
-		applyRandomPosition ();
+		applyRandomRotation ();
 	}
 
 	public BaseCarControl generateCar()
@@ -285,13 +285,13 @@ public class MenuCameraControl : MonoBehaviour {
 
 
 
-	void getRandomPosition()
+	void pickRandomRotation()
 	{
 		float mult = 1;
 		randomRotation = new Quaternion (Random.Range (-mult, mult), Random.Range (-mult, mult), Random.Range (-mult * 0.25f, mult * 0.25f), Random.Range (-mult, mult));
 	}
 
-	void applyRandomPosition()
+	void applyRandomRotation()
 	{
 		randomTimeout += Time.deltaTime;
 		if (randomTimeout > randomWait) 
@@ -299,7 +299,7 @@ public class MenuCameraControl : MonoBehaviour {
 			randomWait = Random.RandomRange (0.25f, 2f);
 			randomTimeout = 0f;
 
-			getRandomPosition();
+			pickRandomRotation();
 		}
 
 		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(transform.rotation.eulerAngles + randomRotation.eulerAngles), Mathf.Clamp(randomTimeout + 1f, 1f, 100f) * 0.007f * Time.deltaTime);

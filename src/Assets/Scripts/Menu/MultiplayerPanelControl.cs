@@ -160,9 +160,9 @@ public class MultiplayerPanelControl : MonoBehaviour
 		MultiPlayerHelper.cancelMultiplayer ();
 	}
 
-	public void selection(int gameMode)
+	public void selection(int gameTypeIndex)
 	{
-		switch (gameMode) {
+		switch (gameTypeIndex) {
 		case 0:
 			GameData.CURRENT_GAME_TYPE = GameType.RACE;
 			break;

@@ -280,7 +280,7 @@ public class CameraControl : MonoBehaviour
 					GameData.CURRENT_GAME_STATE=GameState.GAMEOVER;
 				}
 			}else{
-				applyRandomPosition();				
+				applyRandomRotation();				
 				if(slowMotionCounter==0f){
 					finishPosition=playerCar.transform.position+playerCar.transform.TransformDirection(Vector3.right*4)+playerCar.transform.TransformDirection(Vector3.forward*25)+playerCar.transform.TransformDirection(Vector3.up*2);
 					transform.position=finishPosition;
@@ -303,7 +303,7 @@ public class CameraControl : MonoBehaviour
 				showRival();
 			}
 			if(GameData.CURRENT_GAME_MODE==GameMode.SINGLE){
-				applyRandomPosition();	
+				applyRandomRotation();	
 			}
 			isFirstLandscapeView=true;
 			break;
@@ -611,18 +611,18 @@ public class CameraControl : MonoBehaviour
 	Quaternion randomRotation=Quaternion.identity;
 	float randomTimeout=0;
 	float randomWait = 0;
-	void getRandomPosition(){
-		float min = 2;
-		randomRotation=new Quaternion(Random.Range(-min,min), Random.Range(-min,min), Random.Range(-min,min), Random.Range(-min,min));
+	void pickRandomRotation(){
+		float limit = 2;
+		randomRotation=new Quaternion(Random.Range(-limit,limit), Random.Range(-limit,limit), Random.Range(-limit,limit), Random.Range(-limit,limit));
 
 	}
-	void applyRandomPosition(){
+	void applyRandomRotation(){
 
 		randomTimeout += Time.deltaTime;
 		if (randomTimeout > randomWait) {
 			randomWait = Random.RandomRange (0.1f, 0.5f);
 			randomTimeout = 0f;
-			getRandomPosition();
+			pickRandomRotation();
 		}
 		float fixedTime=Mathf.Clamp (randomTimeout + 1, 1f, 100f);
 		transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.Euler (transform.rotation.eulerAngles + randomRotation.eulerAngles), fixedTime *  0.02f * Time.deltaTime);

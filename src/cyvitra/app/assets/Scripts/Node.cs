@@ -14,11 +14,11 @@ public class Node : MonoBehaviour {
     public void newConnectedNode(Transform baseNode)
     {
         NodeManager nm = transform.parent.GetComponent<NodeManager>();
-        GameObject thisNode = Instantiate(this.gameObject, baseNode.position + (Vector3.right * 50), Quaternion.identity) as GameObject;
-        thisNode.name = "node_" + (nm.getNodeCount()+1);
-        thisNode.transform.parent = this.transform.parent;
+        GameObject newNode = Instantiate(this.gameObject, baseNode.position + (Vector3.right * 50), Quaternion.identity) as GameObject;
+        newNode.name = "node_" + (nm.getNodeCount()+1);
+        newNode.transform.parent = this.transform.parent;
 
-        Node nodeComponent = thisNode.GetComponent<Node>();
+        Node nodeComponent = newNode.GetComponent<Node>();
         nodeComponent.id = nm.getNodeCount();
         nodeComponent.connectedNodes = new Transform[] { this.transform };
 
@@ -29,31 +29,31 @@ public class Node : MonoBehaviour {
             newArray[i] = ct;
             i++;
         }
-        newArray[i] = thisNode.transform;
+        newArray[i] = newNode.transform;
         this.connectedNodes = newArray;
     }
 
     public void connectNodes(Node node1, Node node2)
     {
-        Transform[] newArray1 = new Transform[node1.connectedNodes.Length + 1];
+        Transform[] node1Connections = new Transform[node1.connectedNodes.Length + 1];
         int i = 0;
         foreach (Transform ct in node1.connectedNodes)
         {
-            newArray1[i] = ct;
+            node1Connections[i] = ct;
             i++;
         }
-        newArray1[i] = node2.transform;
+        node1Connections[i] = node2.transform;
 
-        Transform[] newArray2 = new Transform[node2.connectedNodes.Length + 1];
+        Transform[] node2Connections = new Transform[node2.connectedNodes.Length + 1];
         i = 0;
         foreach (Transform ct in node2.connectedNodes)
         {
-            newArray2[i] = ct;
+            node2Connections[i] = ct;
             i++;
         }
-        newArray2[i] = node1.transform;
+        node2Connections[i] = node1.transform;
 
-        node1.connectedNodes = newArray1;
-        node2.connectedNodes = newArray2;
+        node1.connectedNodes = node1Connections;
+        node2.connectedNodes = node2Connections;
     }
 }

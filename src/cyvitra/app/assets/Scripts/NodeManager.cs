@@ -38,9 +38,9 @@ public class NodeManager : MonoBehaviour {
     public void generateEdges()
     {
         Edge[] listEdges = transform.GetComponentsInChildren<Edge>();
-        foreach (Edge edges in listEdges)
+        foreach (Edge edge in listEdges)
         {
-            DestroyImmediate(edges.gameObject);
+            DestroyImmediate(edge.gameObject);
         }
 
         Node[] nodes = transform.GetComponentsInChildren<Node>();
