@@ -234,7 +234,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                             {
                                 GameTaskList[indexInList].val += val;
-                                if (GameTaskList[indexInList].val >= DISTANCE_TARGET+ DISTANCE_LEVEL*2000)
+                                if (GameTaskList[indexInList].val >= getTargetValueFromType(GameTaskTypes.DISTANCE))
                                 {
                                     GameTaskList[indexInList].isFinished = true;
                                     isNewGameTaskComplete = true;
@@ -253,7 +253,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val = val;
-                            if (GameTaskList[indexInList].val >= DISTANCE_INGAME_TARGET + DISTANCE_INGAME_LEVEL * 500)
+                            if (GameTaskList[indexInList].val >= getTargetValueFromType(GameTaskTypes.DISTANCE_INGAME))
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -269,7 +269,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val = val;
-                            if (GameTaskList[indexInList].val >= DISTANCE_WITHOUTHIT_INGAME_TARGET + DISTANCE_WITHOUTHIT_INGAME_LEVEL * COLLECT_CASH_INGANE_TARGET)
+                            if (GameTaskList[indexInList].val >= getTargetValueFromType(GameTaskTypes.DISTANCE_WITHOUTHIT_INGAME))
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -286,7 +286,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val = val;
-                            if (GameTaskList[indexInList].val >= HIT_TO_RIVAL_TARGET + HIT_TO_RIVAL_LEVEL*2)
+                            if (GameTaskList[indexInList].val >= getTargetValueFromType(GameTaskTypes.HIT_TO_RIVAL))
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -304,7 +304,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val =val;
-                            if (GameTaskList[indexInList].val >= COLLECT_CASH_INGANE_TARGET + COLLECT_CASH_INGANE_TARGET * COLLECT_CASH_INGANE_LEVEL)
+                            if (GameTaskList[indexInList].val >= getTargetValueFromType(GameTaskTypes.COLLECT_CASH_INGANE))
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -323,7 +323,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val += val;
-                            if (GameTaskList[indexInList].val >= COLLECT_CASH_TARGET + 1000 * COLLECT_CASH_LEVEL)
+                            if (GameTaskList[indexInList].val >= getTargetValueFromType(GameTaskTypes.COLLECT_CASH))
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
@@ -393,7 +393,7 @@ public class MissionControl : MonoBehaviour
                         if (!GameTaskList[indexInList].isFinished)
                         {
                             GameTaskList[indexInList].val += val;
-                            if (GameTaskList[indexInList].val >= JUMP_TARGET + JUMP_LEVEL*5)
+                            if (GameTaskList[indexInList].val >= getTargetValueFromType(GameTaskTypes.JUMP))
                             {
                                 GameTaskList[indexInList].isFinished = true;
                                 isNewGameTaskComplete = true;
